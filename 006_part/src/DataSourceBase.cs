@@ -1,0 +1,40 @@
+using System.Collections;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// Holds imported entries as untyped objects along with a display label.
+/// </summary>
+public abstract class DataSourceBase
+{
+	protected ArrayList entries;
+	protected string label;
+	[return: MarshalAs(UnmanagedType.U1)]
+	public abstract bool TryImport(string filename);
+	[return: MarshalAs(UnmanagedType.U1)]
+	public abstract bool TryExport(string str, ig action, gf errorCheck);
+	public string Label
+	{
+		get {
+			return label;
+		}
+	set {
+			label = value;
+		}
+	}
+	public DataSourceBase()
+	{
+		label = "";
+		entries = new ArrayList();
+	}
+	/// <summary>
+	/// Throws ArgumentOutOfRangeException when index is outside 0 to GetEntryCount() - 1.
+	/// </summary>
+	public object GetEntry(int index)
+	{
+		return entries[index];
+	}
+	public int GetEntryCount()
+	{
+		return entries.Count;
+	}
+}

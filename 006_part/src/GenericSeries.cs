@@ -1,0 +1,191 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Xml;
+
+/// <summary>
+/// Named series holding time-sorted position records in listA and sensor records in listB, with
+/// display and source-file details.
+/// </summary>
+public abstract class GenericSeries : IDisposable
+{
+	protected object sourceTag;
+	protected object sourceValue;
+	protected object sourceLabel;
+	protected cu primaryCollection;
+	protected cu secondaryCollection;
+	protected RecordFileInfo fileInfo;
+	protected string seriesName;
+	protected Color seriesColor;
+	protected bool isVisible;
+	protected SortedRecordList listA;
+	protected SortedRecordList listB;
+	protected string vesselName;
+	protected string units;
+
+	public abstract void Render(cc sFileName);
+
+	public abstract void Update(cc doc);
+
+	/// <summary>
+	/// Rebuilds only the name, vessel, units and file info from GenericData; records, colour and
+	/// visibility are not read and start empty, black and hidden.
+	/// </summary>
+	protected GenericSeries(XmlElement root, XmlDocument xmldoc)
+	{
+		listA = new SortedRecordList();
+		listB = new SortedRecordList();
+		this.primaryCollection = new cu();
+		this.secondaryCollection = new cu();
+		sourceTag = null;
+		sourceValue = null;
+		sourceLabel = null;
+		isVisible = false;
+		// Non-element children of root or GenericData throw on the XmlElement cast.
+		IEnumerator enumerator = root.ChildNodes.GetEnumerator();
+		try {
+			while (enumerator.MoveNext()) {
+				XmlElement nextNode = (XmlElement) enumerator.Current;
+				if (nextNode.Name.Equals("GenericData")) {
+					IEnumerator enumerator2 = nextNode.ChildNodes.GetEnumerator();
+					try {
+						while (enumerator2.MoveNext()) {
+							XmlElement xmlelem = (XmlElement) enumerator2.Current;
+							if (xmlelem.Name.Equals("SeriesName")) {
+								seriesName = xmlelem.InnerText;
+							}
+							if (xmlelem.Name.Equals("VesselName")) {
+								vesselName = xmlelem.InnerText;
+							}
+							// The else only pairs with Units; because SeriesName and VesselName
+							// are separate ifs, every name is still tested.
+							if (xmlelem.Name.Equals("Units")) {
+								units = xmlelem.InnerText;
+							} else if (xmlelem.Name.Equals("FileInfo")) {
+								// If FileInfo is absent, fileInfo stays null and WriteXml will
+								// throw on it.
+								fileInfo = new RecordFileInfo(xmlelem, xmldoc);
+							}
+						}
+					} finally {
+						(enumerator2 as IDisposable)?.Dispose();
+					}
+				}
+			}
+		} finally {
+			(enumerator as IDisposable)?.Dispose();
+		}
+		// Colour is not stored in the XML, so it is always reset to black on load.
+		this.seriesColor =  Color.FromArgb(0, 0, 0);
+	}
+
+	/// <summary>
+	/// All strings start empty and fileInfo is an empty span so WriteXml works at once.
+	/// </summary>
+	protected GenericSeries()
+	{
+		listA = new SortedRecordList();
+		listB = new SortedRecordList();
+		this.primaryCollection = new cu();
+		this.secondaryCollection = new cu();
+		sourceTag = null;
+		sourceValue = null;
+		sourceLabel = null;
+		isVisible = false;
+		fileInfo = new RecordFileInfo();
+		seriesName = string.Empty;
+		vesselName = string.Empty;
+		units = string.Empty;
+		this.seriesColor =  Color.FromArgb(0, 0, 0);
+	}
+
+	public string VesselName
+	{
+		get => vesselName;
+		set => vesselName = value;
+	}
+
+	public object SourceTag
+	{
+		get => sourceTag;
+		set => sourceTag = value;
+	}
+
+	public cu PrimaryCollection
+	{
+		get => primaryCollection;
+		set => primaryCollection = value;
+	}
+
+	public RecordFileInfo FileInfo
+	{
+		get => fileInfo;
+		set => fileInfo = value;
+	}
+
+	public Color SeriesColor
+	{
+		get => seriesColor;
+		set => seriesColor = value;
+	}
+
+	public bool IsVisible
+	{
+		get => isVisible;
+		set => isVisible = value;
+	}
+
+	public void ClearFirstList()
+	{
+		listA.Clear();
+	}
+
+	public void AddPosition(PositionRecord value)
+	{
+		// Keeps listA in time order; see InsertSorted for how ties are placed.
+		listA.InsertSorted((IComparable) value);
+	}
+
+	/// <summary>
+	/// Returns the live list, so caller changes affect this series.
+	/// </summary>
+	public SortedRecordList GetFirstList() => listA;
+
+	public void ClearSecondList()
+	{
+		listB.Clear();
+	}
+
+	public void AddSensor(SensorRecord value)
+	{
+		listB.InsertSorted((IComparable) value);
+	}
+
+	public SortedRecordList GetSecondList() => listB;
+
+	/// <summary>
+	/// Writes only the fields the XML constructor reads back; records and colour are not saved.
+	/// </summary>
+	public virtual void WriteXml(XmlElement root, XmlDocument xmldoc)
+	{
+		XmlElement xmlElement = xmldoc.CreateElement("GenericData");
+		j1.AddNode(xmldoc, xmlElement, "SeriesName", seriesName);
+		j1.AddNode(xmldoc, xmlElement, "VesselName", vesselName);
+		j1.AddNode(xmldoc, xmlElement, "Units", units);
+		XmlElement xmlElement2 = xmldoc.CreateElement("FileInfo");
+		fileInfo.WriteXml(xmlElement2, xmldoc);
+		xmlElement.AppendChild(xmlElement2);
+		root.AppendChild(xmlElement);
+	}
+
+	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	{
+	}
+
+	public void Dispose()
+	{
+		DisposeCore(true);
+		GC.SuppressFinalize(this);
+	}
+}

@@ -1,0 +1,43 @@
+using System.Runtime.InteropServices;
+using System.Xml;
+
+/// <summary>
+/// Northing is written out but no property exposes it here.
+/// </summary>
+public class PositionRecord : TimedRecord
+{
+	private double easting;
+
+	private double northing;
+
+	/// <summary>
+	/// Output is a PositionRecord element holding Time, then E and N fixed to three decimals, e.g.
+	/// 1234.5 becomes "1234.500".
+	/// </summary>
+	public override void WriteXml(XmlElement xmlElem, XmlDocument xmldoc)
+	{
+		XmlElement newFixElem = xmldoc.CreateElement("PositionRecord");
+		base.WriteXml(newFixElem, xmldoc);
+		j1.AddNode(xmldoc, newFixElem, "E", this.easting.ToString("F3"));
+		j1.AddNode(xmldoc, newFixElem, "N", this.northing.ToString("F3"));
+		xmlElem.AppendChild(newFixElem);
+	}
+
+	public double Easting
+	{
+		get => this.easting;
+		set => this.easting = value;
+	}
+
+	/// <summary>
+	/// Both branches pass the flag unchanged to the base.
+	/// </summary>
+	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	{
+		if (gcHeap) {
+			base.DisposeCore(true);
+		} else {
+			base.DisposeCore(false);
+		}
+	}
+}
