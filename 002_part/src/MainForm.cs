@@ -18,9 +18,9 @@ public partial class MainForm : Form
     private ResultsForm resultsForm;
     private bool settingsValid;
     private bool exitWithoutPrompt;
-    private CasiusSettings settings;
-    private BeaconCollection beacons;
-    private TransceiverCollection transceivers;
+    private SurveySettings settings;
+    private BeaconList beacons;
+    private TransceiverList transceivers;
     private int deletedFlag;
     private string lastDirectory;
     private CalibrationSolver solver;
@@ -147,12 +147,12 @@ public partial class MainForm : Form
             // The native block is taken first and then set up in a separate step. If the set-up
             // step throws, the finally block passes the raw pointer to the release call, so the
             // block is not kept when the form fails to build.
-            NativeBuffer* allocation = (NativeBuffer*)Module1.gj(224u);
+            NativeBuffer* allocation = (NativeBuffer*)Module1.Allocate(224u);
             bool initialized = false;
             NativeBuffer* buffer;
             try
             {
-                buffer = allocation != null ? Module1.a(allocation) : null;
+                buffer = allocation != null ? Module1.Initialize(allocation) : null;
                 initialized = true;
             }
             finally
@@ -161,14 +161,14 @@ public partial class MainForm : Form
                 // runs solely on the exception path.
                 if (!initialized)
                 {
-                    Module1.a((void*)allocation);
+                    Module1.Release((void*)allocation);
                 }
             }
 
             nativeBuffer = buffer;
-            settings = new CasiusSettings();
-            transceivers = new TransceiverCollection();
-            beacons = new BeaconCollection();
+            settings = new SurveySettings();
+            transceivers = new TransceiverList();
+            beacons = new BeaconList();
             resultsForm = null;
             aboutForm = null;
             deletedFlag = 0;
@@ -247,7 +247,7 @@ public partial class MainForm : Form
                 "Enter the value used by the LUSBL system when collecting the data.\nFound on the LUSBL 'Installation->Attitude sensors->Corrections Page' as 'Tcvr/Ship grid Heading Correction'.");
             // This is called after the tool tips are attached and before the constructed flag is
             // set. An exception from it still takes the dispose path above.
-            a(false);
+            ValidateSettings(false);
             constructed = true;
         }
         finally
@@ -1326,27 +1326,27 @@ public partial class MainForm : Form
         transceiverComboBox.Items.Clear();
         transceiverComboBox.Enabled = false;
         int index = 0;
-        if (0 < transceivers.c())
+        if (0 < transceivers.Count())
         {
             do
             {
-                transceiverComboBox.Items.Add(transceivers.b(index));
+                transceiverComboBox.Items.Add(transceivers.GetNameByPosition(index));
                 transceiverComboBox.Enabled = true;
                 index = index + 1;
-            } while (index < transceivers.c());
+            } while (index < transceivers.Count());
         }
 
         beaconComboBox.Items.Clear();
         beaconComboBox.Enabled = false;
         index = 0;
-        if (0 < beacons.c())
+        if (0 < beacons.Count())
         {
             do
             {
-                beaconComboBox.Items.Add(beacons.c(index));
+                beaconComboBox.Items.Add(beacons.GetNameByPosition(index));
                 beaconComboBox.Enabled = true;
                 index = index + 1;
-            } while (index < beacons.c());
+            } while (index < beacons.Count());
         }
     }
 
@@ -1359,9 +1359,9 @@ public partial class MainForm : Form
         Cursor.Current = Cursors.WaitCursor;
 
         ListViewItem listItem;
-        DataSetItem item;
-        DataSetInfo info;
-        ReadResult result = null;
+        GenericSeries item;
+        RecordFileInfo info;
+        DataSourceBase result = null;
         string error = "";
         ReadDataFile(path, ref result, ref error);
 
@@ -1370,22 +1370,22 @@ public partial class MainForm : Form
         // sets adds nothing and shows no message.
         if (result != null)
         {
-            if (result.b() > 0)
+            if (result.GetEntryCount() > 0)
             {
                 int index = 0;
-                if (0 < result.b())
+                if (0 < result.GetEntryCount())
                 {
                     do
                     {
-                        item = (DataSetItem)result.a(index);
-                        info = item.l();
+                        item = (GenericSeries)result.GetEntry(index);
+                        info = item.FileInfo;
                         int itemCount = fileList.Items.Count;
-                        item.c(seriesName);
+                        item.SeriesName = seriesName;
                         // The colour is chosen from the list count before this item is added, so
                         // each new series gets the next colour in sequence.
-                        Color colour = FormatHelper.a(itemCount);
-                        item.a(colour);
-                        listItem = new ListViewItem(item.m());
+                        Color colour = GeneralUtilities.PaletteColor(itemCount);
+                        item.SeriesColor = colour;
+                        listItem = new ListViewItem(item.SeriesName);
                         listItem.Checked = true;
 
                         listItem.SubItems.Add(path);
@@ -1395,20 +1395,20 @@ public partial class MainForm : Form
                         // table.
                         DateTime cutoff = new DateTime(1000, 1, 1, 0, 0, 0);
 
-                        if (info.e() < cutoff)
+                        if (info.StartTime < cutoff)
                         {
-                            listItem.SubItems.Add(info.e().ToString("T"));
-                            listItem.SubItems.Add(info.d().ToString("T"));
+                            listItem.SubItems.Add(info.StartTime.ToString("T"));
+                            listItem.SubItems.Add(info.EndTime.ToString("T"));
                         }
                         else
                         {
-                            listItem.SubItems.Add(info.e().ToString("G"));
-                            listItem.SubItems.Add(info.d().ToString("G"));
+                            listItem.SubItems.Add(info.StartTime.ToString("G"));
+                            listItem.SubItems.Add(info.EndTime.ToString("G"));
                         }
 
-                        int acousticCount = info.f();
+                        int acousticCount = info.AcousticCount;
                         listItem.SubItems.Add(acousticCount.ToString());
-                        int positionCount = info.c();
+                        int positionCount = info.PositionCount;
                         listItem.SubItems.Add(positionCount.ToString());
                         listItem.Tag = item;
                         fileList.Items.Add(listItem);
@@ -1418,13 +1418,13 @@ public partial class MainForm : Form
                         // them. Edits made on the Settings tab therefore apply to files added
                         // afterwards.
                         UpdateSettingsFromControls();
-                        item.f(settings);
+                        item.Render(settings);
                         // The first data set ever added creates the results window and enables the
                         // view and PDF menus. Later ones are added to the existing window.
                         ResultsForm results = resultsForm;
                         if (results != null)
                         {
-                            results.a(item);
+                            results.AddDataSet(item);
                             resultsForm.BringToFront();
                         }
                         else
@@ -1432,12 +1432,12 @@ public partial class MainForm : Form
                             resultsForm = new ResultsForm(this, dataPath);
                             viewResultsMenu.Enabled = true;
                             savePdfReportMenu.Enabled = true;
-                            resultsForm.a(item);
+                            resultsForm.AddDataSet(item);
                             resultsForm.Show();
                         }
 
                         index = index + 1;
-                    } while (index < result.b());
+                    } while (index < result.GetEntryCount());
                 }
             }
         }
@@ -1447,7 +1447,7 @@ public partial class MainForm : Form
         }
     }
 
-    private bool ReadDataFile(string path, ref ReadResult result, ref string error)
+    private bool ReadDataFile(string path, ref DataSourceBase result, ref string error)
     {
         StringBuilder message;
         bool success = false;
@@ -1471,19 +1471,19 @@ public partial class MainForm : Form
     /// Decides the file format from its leading rows and then parses the whole file with the
     /// matching parser, which fills the shared transceiver and beacon collections.
     /// </summary>
-    private bool ReadCsvFile(string path, ref ReadResult result, ref string error)
+    private bool ReadCsvFile(string path, ref DataSourceBase result, ref string error)
     {
         Priority format;
-        CasiusHeaderParser headerParser;
-        SettingsLineParser settingsParser;
+        AcousticLogImporter headerParser;
+        LogFileReader settingsParser;
         StreamReader reader;
         FileStream stream;
         bool success = false;
         format = Priority.None;
         stream = null;
         reader = null;
-        settingsParser = new SettingsLineParser();
-        headerParser = new CasiusHeaderParser();
+        settingsParser = new LogFileReader();
+        headerParser = new AcousticLogImporter();
         string line;
         try
         {
@@ -1502,11 +1502,11 @@ public partial class MainForm : Form
 
                 // The header test runs before the settings-line test. A line that both recognise
                 // is therefore treated as the High format.
-                if (headerParser.b(line))
+                if (headerParser.TryImport(line))
                 {
                     format = Priority.High;
                 }
-                else if (settingsParser.b(line))
+                else if (settingsParser.TryImport(line))
                 {
                     format = Priority.Normal;
                 }
@@ -1553,26 +1553,26 @@ public partial class MainForm : Form
             // The parser object itself becomes the result, so the caller reads the data sets from
             // it. On failure the parser's own error text is passed back instead of a generic
             // message.
-            if (settingsParser.c(path, transceivers, beacons))
+            if (settingsParser.TryExport(path, transceivers, beacons))
             {
                 result = settingsParser;
                 success = true;
             }
             else
             {
-                error = ((ReadResult)settingsParser).a();
+                error = ((DataSourceBase)settingsParser).Label;
             }
         }
         else if (format == Priority.High)
         {
-            if (headerParser.c(path, transceivers, beacons))
+            if (headerParser.TryExport(path, transceivers, beacons))
             {
                 result = headerParser;
                 success = true;
             }
             else
             {
-                error = ((ReadResult)headerParser).a();
+                error = ((DataSourceBase)headerParser).Label;
             }
         }
 
@@ -1582,60 +1582,58 @@ public partial class MainForm : Form
     private void UpdateSettingsFromControls()
     {
         int beaconIndex;
-        int transceiverIndex = settings.u();
-        transceivers.a(transceiverComboBox.Text, ref transceiverIndex);
-        settings.b(transceiverIndex);
+        int transceiverIndex = settings.TransceiverIndex;
+        transceivers.TryGetIndex(transceiverComboBox.Text, ref transceiverIndex);
+        settings.TransceiverIndex = transceiverIndex;
         // If no transceiver matched the combo text and exactly one transceiver is known, that one
         // is used. The beacon step below follows the same rule.
-        if (settings.u() == -1 && transceivers.c() == 1)
+        if (settings.TransceiverIndex == -1 && transceivers.Count() == 1)
         {
-            settings.b(transceivers.a(0));
+            settings.TransceiverIndex = transceivers.GetKeyAt(0);
         }
 
-        beaconIndex = settings.ac();
-        beacons.a(beaconComboBox.Text, ref beaconIndex);
-        settings.a(beaconIndex);
-        if (settings.ac() == -1 && beacons.c() == 1)
+        beaconIndex = settings.BeaconIndex;
+        beacons.TryGetIndex(beaconComboBox.Text, ref beaconIndex);
+        settings.BeaconIndex = beaconIndex;
+        if (settings.BeaconIndex == -1 && beacons.Count() == 1)
         {
-            settings.a(beacons.b(0));
+            settings.BeaconIndex = beacons.GetKeyAt(0);
         }
 
-        // Each text box is parsed by the shared format helper in a fixed order. The setter names
-        // do not match the getters used in UpdateControlsFromSettings, so any pairing has to be
-        // checked against both methods.
-        settings.c(FormatHelper.a(turnaroundTimeTextBox.Text));
-        settings.f(FormatHelper.a(beaconEastingsTextBox.Text));
-        settings.o(FormatHelper.a(beaconNorthingsTextBox.Text));
-        settings.w(FormatHelper.a(beaconDepthTextBox.Text));
-        settings.v(FormatHelper.a(collectionSoundVelocityTextBox.Text));
-        settings.aa(FormatHelper.a(soundVelocityEstimateTextBox.Text));
-        settings.y(FormatHelper.a(transceiverStarboardOffsetTextBox.Text));
-        settings.p(FormatHelper.a(transceiverForwardOffsetTextBox.Text));
-        settings.r(FormatHelper.a(transceiverDepthOffsetTextBox.Text));
-        settings.z(FormatHelper.a(transceiverDepthTextBox.Text));
-        settings.e(FormatHelper.a(antennaStarboardOffsetTextBox.Text));
-        settings.q(FormatHelper.a(antennaForwardOffsetTextBox.Text));
-        settings.ad(FormatHelper.a(antennaHeightOffsetTextBox.Text));
-        settings.a(FormatHelper.a(dgpsLagTextBox.Text));
-        settings.b(FormatHelper.a(rangeErrorTextBox.Text));
-        settings.s(FormatHelper.a(rangeGateTextBox.Text));
-        settings.ab(FormatHelper.a(beaconPositionErrorTextBox.Text));
-        settings.g(FormatHelper.a(beaconDepthErrorTextBox.Text));
-        settings.k(FormatHelper.a(soundVelocityErrorTextBox.Text));
-        settings.l(FormatHelper.a(transceiverDepthErrorTextBox.Text));
-        settings.n(FormatHelper.a(transceiverOffsetErrorTextBox.Text));
-        settings.h(FormatHelper.a(boresightAngleLimitTextBox.Text));
-        settings.u(FormatHelper.a(depthDifferenceLimitTextBox.Text));
-        settings.m(FormatHelper.a(angleGateTextBox.Text));
-        settings.a(headingCorrectionKnownCheckBox.Checked);
-        settings.t(FormatHelper.a(knownHeadingCorrectionTextBox.Text));
-        settings.i(FormatHelper.a(pitchCorrectionTextBox.Text));
-        settings.x(FormatHelper.a(rollCorrectionTextBox.Text));
-        settings.d(FormatHelper.a(headingCorrectionTextBox.Text));
-        settings.b(commentTextBox.Text);
-        settings.a(deviceNoTextBox.Text);
-        settings.c(vesselNameTextBox.Text);
-        settings.ac(FormatHelper.a(soundVelocityFiddleTextBox.Text));
+        // Each text box is parsed by the shared format helper in a fixed order.
+        settings.TurnAroundTime = GeneralUtilities.ParseDouble(turnaroundTimeTextBox.Text);
+        settings.BeaconEastings = GeneralUtilities.ParseDouble(beaconEastingsTextBox.Text);
+        settings.BeaconNorthings = GeneralUtilities.ParseDouble(beaconNorthingsTextBox.Text);
+        settings.BeaconDepth = GeneralUtilities.ParseDouble(beaconDepthTextBox.Text);
+        settings.SoundVelocityDuringCollection = GeneralUtilities.ParseDouble(collectionSoundVelocityTextBox.Text);
+        settings.SoundVelocityEstimate = GeneralUtilities.ParseDouble(soundVelocityEstimateTextBox.Text);
+        settings.TransceiverStarboardOffset = GeneralUtilities.ParseDouble(transceiverStarboardOffsetTextBox.Text);
+        settings.TransceiverForwardOffset = GeneralUtilities.ParseDouble(transceiverForwardOffsetTextBox.Text);
+        settings.TransceiverDepthOffset = GeneralUtilities.ParseDouble(transceiverDepthOffsetTextBox.Text);
+        settings.TransceiverDepth = GeneralUtilities.ParseDouble(transceiverDepthTextBox.Text);
+        settings.AntennaStarboardOffset = GeneralUtilities.ParseDouble(antennaStarboardOffsetTextBox.Text);
+        settings.AntennaForwardOffset = GeneralUtilities.ParseDouble(antennaForwardOffsetTextBox.Text);
+        settings.AntennaHeightOffset = GeneralUtilities.ParseDouble(antennaHeightOffsetTextBox.Text);
+        settings.DGPSLag = GeneralUtilities.ParseDouble(dgpsLagTextBox.Text);
+        settings.RangeError = GeneralUtilities.ParseDouble(rangeErrorTextBox.Text);
+        settings.RangeGateError = GeneralUtilities.ParseDouble(rangeGateTextBox.Text);
+        settings.BeaconPositionError = GeneralUtilities.ParseDouble(beaconPositionErrorTextBox.Text);
+        settings.BeaconDepthError = GeneralUtilities.ParseDouble(beaconDepthErrorTextBox.Text);
+        settings.SoundVelocityError = GeneralUtilities.ParseDouble(soundVelocityErrorTextBox.Text);
+        settings.TransceiverDepthError = GeneralUtilities.ParseDouble(transceiverDepthErrorTextBox.Text);
+        settings.TransceiverOffsetError = GeneralUtilities.ParseDouble(transceiverOffsetErrorTextBox.Text);
+        settings.BoresightAngleLimit = GeneralUtilities.ParseDouble(boresightAngleLimitTextBox.Text);
+        settings.DepthDifferenceLimit = GeneralUtilities.ParseDouble(depthDifferenceLimitTextBox.Text);
+        settings.AngleGate = GeneralUtilities.ParseDouble(angleGateTextBox.Text);
+        settings.KnownHeadingCorrection = headingCorrectionKnownCheckBox.Checked;
+        settings.KnownHeadingCorrectionValue = GeneralUtilities.ParseDouble(knownHeadingCorrectionTextBox.Text);
+        settings.TransceiverPitchCorrection = GeneralUtilities.ParseDouble(pitchCorrectionTextBox.Text);
+        settings.TransceiverRollCorrection = GeneralUtilities.ParseDouble(rollCorrectionTextBox.Text);
+        settings.TransceiverHeadingCorrection = GeneralUtilities.ParseDouble(headingCorrectionTextBox.Text);
+        settings.Comment = commentTextBox.Text;
+        settings.DeviceNumber = deviceNoTextBox.Text;
+        settings.VesselName = vesselNameTextBox.Text;
+        settings.SoundVelocityFiddle = GeneralUtilities.ParseDouble(soundVelocityFiddleTextBox.Text);
     }
 
     private void UpdateControlsFromSettings()
@@ -1648,7 +1646,7 @@ public partial class MainForm : Form
             int transceiverIndex;
             // Transceiver combo items are stored as text. Only an item that parses as an integer
             // equal to the stored index is selected; otherwise the selection stays cleared.
-            if (int.TryParse((string)transceiverItem, out transceiverIndex) && transceiverIndex == settings.u())
+            if (int.TryParse((string)transceiverItem, out transceiverIndex) && transceiverIndex == settings.TransceiverIndex)
             {
                 transceiverComboBox.SelectedItem = transceiverItem;
                 break;
@@ -1661,7 +1659,7 @@ public partial class MainForm : Form
         {
             // The beacon is matched by comparing names, case-sensitively, against the name looked
             // up from the stored beacon index.
-            if (String.Compare((string)beaconItem, beacons.a(settings.ac())) == 0)
+            if (String.Compare((string)beaconItem, beacons.GetName(settings.BeaconIndex)) == 0)
             {
                 beaconComboBox.SelectedItem = beaconItem;
                 break;
@@ -1670,12 +1668,12 @@ public partial class MainForm : Form
 
         // Turnaround time is shown with one decimal and all other numbers with three. The PDF uses
         // its own precisions, so the two may differ in the last digits.
-        turnaroundTimeTextBox.Text = FormatHelper.a(settings.af(), "F1");
-        beaconEastingsTextBox.Text = FormatHelper.a(settings.ah(), "F3");
-        beaconNorthingsTextBox.Text = FormatHelper.a(settings.r(), "F3");
-        beaconDepthTextBox.Text = FormatHelper.a(settings.b(), "F3");
-        collectionSoundVelocityTextBox.Text = FormatHelper.a(settings.ab(), "F3");
-        soundVelocityEstimateTextBox.Text = FormatHelper.a(settings.p(), "F3");
+        turnaroundTimeTextBox.Text = GeneralUtilities.FormatDouble(settings.TurnAroundTime, "F1");
+        beaconEastingsTextBox.Text = GeneralUtilities.FormatDouble(settings.BeaconEastings, "F3");
+        beaconNorthingsTextBox.Text = GeneralUtilities.FormatDouble(settings.BeaconNorthings, "F3");
+        beaconDepthTextBox.Text = GeneralUtilities.FormatDouble(settings.BeaconDepth, "F3");
+        collectionSoundVelocityTextBox.Text = GeneralUtilities.FormatDouble(settings.SoundVelocityDuringCollection, "F3");
+        soundVelocityEstimateTextBox.Text = GeneralUtilities.FormatDouble(settings.SoundVelocityEstimate, "F3");
         if (double.TryParse(soundVelocityEstimateTextBox.Text, out soundVelocity))
         {
             if (soundVelocity < 2000d)
@@ -1692,33 +1690,33 @@ public partial class MainForm : Form
             unitsTextBox.Text = "";
         }
 
-        transceiverStarboardOffsetTextBox.Text = FormatHelper.a(settings.y(), "F3");
-        transceiverForwardOffsetTextBox.Text = FormatHelper.a(settings.x(), "F3");
-        transceiverDepthOffsetTextBox.Text = FormatHelper.a(settings.e(), "F3");
-        transceiverDepthTextBox.Text = FormatHelper.a(settings.al(), "F3");
-        antennaStarboardOffsetTextBox.Text = FormatHelper.a(settings.ae(), "F3");
-        antennaForwardOffsetTextBox.Text = FormatHelper.a(settings.z(), "F3");
-        antennaHeightOffsetTextBox.Text = FormatHelper.a(settings.k(), "F3");
-        dgpsLagTextBox.Text = FormatHelper.a(settings.aa(), "F3");
-        rangeErrorTextBox.Text = FormatHelper.a(settings.g(), "F3");
-        rangeGateTextBox.Text = FormatHelper.a(settings.d(), "F3");
-        beaconPositionErrorTextBox.Text = FormatHelper.a(settings.q(), "F3");
-        beaconDepthErrorTextBox.Text = FormatHelper.a(settings.o(), "F3");
-        soundVelocityErrorTextBox.Text = FormatHelper.a(settings.m(), "F3");
-        transceiverDepthErrorTextBox.Text = FormatHelper.a(settings.ad(), "F3");
-        transceiverOffsetErrorTextBox.Text = FormatHelper.a(settings.i(), "F3");
-        boresightAngleLimitTextBox.Text = FormatHelper.a(settings.ak(), "F3");
-        depthDifferenceLimitTextBox.Text = FormatHelper.a(settings.t(), "F3");
-        angleGateTextBox.Text = FormatHelper.a(settings.l(), "F3");
-        headingCorrectionKnownCheckBox.Checked = settings.a();
-        knownHeadingCorrectionTextBox.Text = FormatHelper.a(settings.f(), "F3");
-        pitchCorrectionTextBox.Text = FormatHelper.a(settings.aj(), "F3");
-        rollCorrectionTextBox.Text = FormatHelper.a(settings.h(), "F3");
-        headingCorrectionTextBox.Text = FormatHelper.a(settings.v(), "F3");
-        commentTextBox.Text = settings.ai();
-        deviceNoTextBox.Text = settings.ag();
-        vesselNameTextBox.Text = settings.c();
-        soundVelocityFiddleTextBox.Text = FormatHelper.a(settings.w(), "F3");
+        transceiverStarboardOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverStarboardOffset, "F3");
+        transceiverForwardOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverForwardOffset, "F3");
+        transceiverDepthOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverDepthOffset, "F3");
+        transceiverDepthTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverDepth, "F3");
+        antennaStarboardOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.AntennaStarboardOffset, "F3");
+        antennaForwardOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.AntennaForwardOffset, "F3");
+        antennaHeightOffsetTextBox.Text = GeneralUtilities.FormatDouble(settings.AntennaHeightOffset, "F3");
+        dgpsLagTextBox.Text = GeneralUtilities.FormatDouble(settings.DGPSLag, "F3");
+        rangeErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.RangeError, "F3");
+        rangeGateTextBox.Text = GeneralUtilities.FormatDouble(settings.RangeGateError, "F3");
+        beaconPositionErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.BeaconPositionError, "F3");
+        beaconDepthErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.BeaconDepthError, "F3");
+        soundVelocityErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.SoundVelocityError, "F3");
+        transceiverDepthErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverDepthError, "F3");
+        transceiverOffsetErrorTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverOffsetError, "F3");
+        boresightAngleLimitTextBox.Text = GeneralUtilities.FormatDouble(settings.BoresightAngleLimit, "F3");
+        depthDifferenceLimitTextBox.Text = GeneralUtilities.FormatDouble(settings.DepthDifferenceLimit, "F3");
+        angleGateTextBox.Text = GeneralUtilities.FormatDouble(settings.AngleGate, "F3");
+        headingCorrectionKnownCheckBox.Checked = settings.KnownHeadingCorrection;
+        knownHeadingCorrectionTextBox.Text = GeneralUtilities.FormatDouble(settings.KnownHeadingCorrectionValue, "F3");
+        pitchCorrectionTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverPitchCorrection, "F3");
+        rollCorrectionTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverRollCorrection, "F3");
+        headingCorrectionTextBox.Text = GeneralUtilities.FormatDouble(settings.TransceiverHeadingCorrection, "F3");
+        commentTextBox.Text = settings.Comment;
+        deviceNoTextBox.Text = settings.DeviceNumber;
+        vesselNameTextBox.Text = settings.VesselName;
+        soundVelocityFiddleTextBox.Text = GeneralUtilities.FormatDouble(settings.SoundVelocityFiddle, "F3");
     }
 
     private bool LoadSettings()
@@ -1972,7 +1970,7 @@ public partial class MainForm : Form
     /// </summary>
     private bool ProcessData()
     {
-        a(false);
+        ValidateSettings(false);
         // Processing stops quietly, with no message, when the settings are not valid.
         if (!settingsValid)
         {
@@ -1988,23 +1986,23 @@ public partial class MainForm : Form
             // too.
             foreach (ListViewItem listItem in fileList.Items)
             {
-                DataSetItem item = (DataSetItem)listItem.Tag;
+                GenericSeries item = (GenericSeries)listItem.Tag;
                 if (listItem.Checked)
                 {
-                    item.b(true);
-                    item.d(settings);
+                    item.IsVisible = true;
+                    item.Update(settings);
                     dataSets.Add(item);
                 }
                 else
                 {
-                    item.b(false);
+                    item.IsVisible = false;
                 }
             }
 
             // With no checked rows this throws, and the outer catch shows "No Data to process".
             if (dataSets.Count == 0)
             {
-                throw new ProcessingException("No Data to process");
+                throw new ModuleException("No Data to process");
             }
 
             Cursor.Current = Cursors.WaitCursor;
@@ -2013,42 +2011,42 @@ public partial class MainForm : Form
             // updated only if the solver still reports it has results.
             try
             {
-                solver.a(dataSets, settings);
-                solver.a();
-                solver.f();
+                solver.SetData(dataSets, settings);
+                solver.SolveBoxIn();
+                solver.SolveAttitude();
             }
-            catch (ProcessingException ex)
+            catch (ModuleException ex)
             {
                 MessageBox.Show(ex.Message);
             }
 
-            if (solver.e())
+            if (solver.HasResults)
             {
                 if (resultsForm == null)
                 {
                     resultsForm = new ResultsForm(this, dataPath);
                 }
 
-                resultsForm.a(dataSets, solver);
+                resultsForm.ShowBoxInData(dataSets, solver);
                 // The second results update is shown only when the solver reports it, and the same
                 // test gates the attitude parts of the PDF and the After CSV export.
-                if (solver.p())
+                if (solver.HasAttitudeResults)
                 {
-                    resultsForm.b(dataSets, solver);
+                    resultsForm.ShowAttitudeData(dataSets, solver);
                 }
 
-                resultsForm.a(solver);
-                if (solver.p())
+                resultsForm.ShowBoxInResults(solver);
+                if (solver.HasAttitudeResults)
                 {
-                    resultsForm.b(solver);
+                    resultsForm.ShowAttitudeResults(solver);
                 }
 
-                resultsForm.c(solver);
+                resultsForm.ShowGeneralResults(solver);
                 resultsForm.Show();
                 resultsForm.BringToFront();
             }
         }
-        catch (ProcessingException ex)
+        catch (ModuleException ex)
         {
             dataSets.Clear();
             MessageBox.Show(ex.Message);
@@ -2132,14 +2130,14 @@ public partial class MainForm : Form
     private void fileList_ItemChecked(object sender, System.Windows.Forms.ItemCheckedEventArgs e)
     {
         System.Windows.Forms.ListViewItem listItem = e.Item;
-        DataSetItem item;
+        GenericSeries item;
         bool isChecked = listItem.Checked;
         if (resultsForm != null && listItem.Tag != null)
         {
-            item = (DataSetItem)listItem.Tag;
+            item = (GenericSeries)listItem.Tag;
             // Ticking or unticking a row shows or hides its series in the results window straight
             // away, without reprocessing.
-            resultsForm.a(item.b(), isChecked);
+            resultsForm.ShowSeries(item.SourceTag, isChecked);
         }
     }
 
@@ -2162,14 +2160,14 @@ public partial class MainForm : Form
             else if (listItem.Tag != null)
             {
                 ResultsForm results;
-                DataSetItem item = (DataSetItem)listItem.Tag;
+                GenericSeries item = (GenericSeries)listItem.Tag;
                 // The new name is stored on the data set and passed to the results window so chart
                 // legends match the list.
-                item.c(label);
+                item.SeriesName = label;
                 results = resultsForm;
                 if (results != null)
                 {
-                    results.a(item, label);
+                    results.RenameSeries(item, label);
                 }
             }
         }
@@ -2237,30 +2235,30 @@ public partial class MainForm : Form
             pitchCorrection = document.CreateElement("PitchCorrection");
             rollCorrection = document.CreateElement("RollCorrection");
             headingCorrection = document.CreateElement("HeadingCorrection");
-            int beaconIndexValue = solver.h().ac();
+            int beaconIndexValue = solver.Settings.BeaconIndex;
             XmlText beaconIndexText = document.CreateTextNode(beaconIndexValue.ToString("D"));
             // The beacon name comes from the current beacon collection. Clearing or reloading data
             // before export changes the name that is looked up.
-            XmlText beaconNameText = document.CreateTextNode(beacons.a(solver.h().ac()));
-            double eastingValue = solver.s().b();
+            XmlText beaconNameText = document.CreateTextNode(beacons.GetName(solver.Settings.BeaconIndex));
+            double eastingValue = solver.BoxIn.BeaconEasting;
             XmlText eastingText = document.CreateTextNode(eastingValue.ToString("F2"));
-            double northingValue = solver.s().d();
+            double northingValue = solver.BoxIn.BeaconNorthing;
             XmlText northingText = document.CreateTextNode(northingValue.ToString("F2"));
-            double depthValue = solver.s().e();
+            double depthValue = solver.BoxIn.BeaconDepth;
             XmlText depthText = document.CreateTextNode(depthValue.ToString("F2"));
-            double soundVelocityValue = solver.s().c();
+            double soundVelocityValue = solver.BoxIn.SoundVelocity;
             XmlText soundVelocityText = document.CreateTextNode(soundVelocityValue.ToString("F2"));
-            int transceiverIndexValue = solver.h().u();
+            int transceiverIndexValue = solver.Settings.TransceiverIndex;
             XmlText transceiverIndexText = document.CreateTextNode(transceiverIndexValue.ToString("D"));
-            double starboardOffsetValue = solver.j();
+            double starboardOffsetValue = solver.TransceiverStarboardOffset;
             XmlText starboardOffsetText = document.CreateTextNode(starboardOffsetValue.ToString("F3"));
-            double forwardOffsetValue = solver.l();
+            double forwardOffsetValue = solver.TransceiverForwardOffset;
             XmlText forwardOffsetText = document.CreateTextNode(forwardOffsetValue.ToString("F3"));
-            double pitchValue = solver.q().d();
+            double pitchValue = solver.Attitude.Pitch;
             XmlText pitchText = document.CreateTextNode(pitchValue.ToString("F3"));
-            double rollValue = solver.q().c();
+            double rollValue = solver.Attitude.Roll;
             XmlText rollText = document.CreateTextNode(rollValue.ToString("F3"));
-            double headingValue = solver.q().b();
+            double headingValue = solver.Attitude.Heading;
             XmlText headingText = document.CreateTextNode(headingValue.ToString("F3"));
             calibration.AppendChild(beaconElement);
             beaconElement.AppendChild(beaconIndex);
@@ -2310,7 +2308,7 @@ public partial class MainForm : Form
         Cursor.Current = Cursors.WaitCursor;
         try
         {
-            if (!solver.e())
+            if (!solver.HasResults)
             {
                 return false;
             }
@@ -2319,7 +2317,7 @@ public partial class MainForm : Form
             string velocityUnit;
             // PDF units follow the same 2000 threshold as the Settings tab, applied to the sound
             // velocity the solver was given.
-            if (solver.h().p() < 2000d)
+            if (solver.Settings.SoundVelocityEstimate < 2000d)
             {
                 distanceUnit = "m";
                 velocityUnit = "m/s";
@@ -2370,10 +2368,10 @@ public partial class MainForm : Form
             DateTime earliestStart = DateTime.MaxValue;
             foreach (ListViewItem listItem in fileList.Items)
             {
-                DataSetItem item = (DataSetItem)listItem.Tag;
-                if (item.n() && item.l().e() < earliestStart)
+                GenericSeries item = (GenericSeries)listItem.Tag;
+                if (item.IsVisible && item.FileInfo.StartTime < earliestStart)
                 {
-                    earliestStart = item.l().e();
+                    earliestStart = item.FileInfo.StartTime;
                 }
             }
 
@@ -2416,15 +2414,15 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("Transceiver depth offset");
-            table.Cell(0, 1).SetContent(solver.h().e().ToString("F3") + distanceUnit);
+            table.Cell(0, 1).SetContent(solver.Settings.TransceiverDepthOffset.ToString("F3") + distanceUnit);
             table.Cell(1, 0).SetContent("Transceiver depth");
-            table.Cell(1, 1).SetContent(solver.h().al().ToString("F3") + distanceUnit);
+            table.Cell(1, 1).SetContent(solver.Settings.TransceiverDepth.ToString("F3") + distanceUnit);
             table.Cell(2, 0).SetContent("Antenna starboard offset");
-            table.Cell(2, 1).SetContent(solver.h().ae().ToString("F3") + distanceUnit);
+            table.Cell(2, 1).SetContent(solver.Settings.AntennaStarboardOffset.ToString("F3") + distanceUnit);
             table.Cell(3, 0).SetContent("Antenna forward offset");
-            table.Cell(3, 1).SetContent(solver.h().z().ToString("F3") + distanceUnit);
+            table.Cell(3, 1).SetContent(solver.Settings.AntennaForwardOffset.ToString("F3") + distanceUnit);
             table.Cell(4, 0).SetContent("Antenna height offset");
-            table.Cell(4, 1).SetContent(solver.h().k().ToString("F3") + distanceUnit);
+            table.Cell(4, 1).SetContent(solver.Settings.AntennaHeightOffset.ToString("F3") + distanceUnit);
             // The left and right columns both start at 58 mm. Each later table is placed 5 mm
             // below the bottom of the one before it.
             double firstColumnHeight = pageBottom - 58d;
@@ -2453,23 +2451,23 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("DGPS lags USBL");
-            table.Cell(0, 1).SetContent(solver.h().aa().ToString("F2") + "s");
+            table.Cell(0, 1).SetContent(solver.Settings.DGPSLag.ToString("F2") + "s");
             table.Cell(1, 0).SetContent("Range measurement");
-            table.Cell(1, 1).SetContent(solver.h().g().ToString("F1") + distanceUnit);
+            table.Cell(1, 1).SetContent(solver.Settings.RangeError.ToString("F1") + distanceUnit);
             table.Cell(2, 0).SetContent("Range gate");
-            table.Cell(2, 1).SetContent(solver.h().d().ToString("F1") + distanceUnit);
+            table.Cell(2, 1).SetContent(solver.Settings.RangeGateError.ToString("F1") + distanceUnit);
             table.Cell(3, 0).SetContent("DGPS position");
-            table.Cell(3, 1).SetContent(solver.h().j().ToString("F1") + distanceUnit);
+            table.Cell(3, 1).SetContent(solver.Settings.DGPSError.ToString("F1") + distanceUnit);
             table.Cell(4, 0).SetContent("Beacon position");
-            table.Cell(4, 1).SetContent(solver.h().q().ToString("F1") + distanceUnit);
+            table.Cell(4, 1).SetContent(solver.Settings.BeaconPositionError.ToString("F1") + distanceUnit);
             table.Cell(5, 0).SetContent("Beacon depth");
-            table.Cell(5, 1).SetContent(solver.h().o().ToString("F1") + distanceUnit);
+            table.Cell(5, 1).SetContent(solver.Settings.BeaconDepthError.ToString("F1") + distanceUnit);
             table.Cell(6, 0).SetContent("Sound velocity");
-            table.Cell(6, 1).SetContent(solver.h().m().ToString("F1") + velocityUnit);
+            table.Cell(6, 1).SetContent(solver.Settings.SoundVelocityError.ToString("F1") + velocityUnit);
             table.Cell(7, 0).SetContent("Transceiver depth");
-            table.Cell(7, 1).SetContent(solver.h().ad().ToString("F1") + distanceUnit);
+            table.Cell(7, 1).SetContent(solver.Settings.TransceiverDepthError.ToString("F1") + distanceUnit);
             table.Cell(8, 0).SetContent("Transceiver offset");
-            table.Cell(8, 1).SetContent(solver.h().i().ToString("F1") + distanceUnit);
+            table.Cell(8, 1).SetContent(solver.Settings.TransceiverOffsetError.ToString("F1") + distanceUnit);
             tablePage = table.CreateTablePage(new PdfArea(document, 20d, columnY, 80d, pageBottom - columnY, true));
             page.Add(tablePage);
             lastCellArea = tablePage.CellArea(tablePage.LastRow, 0);
@@ -2495,11 +2493,11 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("Transceiver Index");
-            table.Cell(0, 1).SetContent(solver.h().u().ToString());
+            table.Cell(0, 1).SetContent(solver.Settings.TransceiverIndex.ToString());
             table.Cell(1, 0).SetContent("Beacon Name");
-            table.Cell(1, 1).SetContent(beacons.a(solver.h().ac()));
+            table.Cell(1, 1).SetContent(beacons.GetName(solver.Settings.BeaconIndex));
             table.Cell(2, 0).SetContent("Turn Around Time");
-            table.Cell(2, 1).SetContent(solver.h().af().ToString("F1") + "ms");
+            table.Cell(2, 1).SetContent(solver.Settings.TurnAroundTime.ToString("F1") + "ms");
             tablePage = table.CreateTablePage(new PdfArea(document, 110d, 58d, 80d, firstColumnHeight, true));
             page.Add(tablePage);
             lastCellArea = tablePage.CellArea(tablePage.LastRow, 0);
@@ -2523,9 +2521,9 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("Boresight Angle Limit");
-            table.Cell(0, 1).SetContent(solver.h().ak().ToString("F1") + "°");
+            table.Cell(0, 1).SetContent(solver.Settings.BoresightAngleLimit.ToString("F1") + "°");
             table.Cell(1, 0).SetContent("Depth Difference Limit");
-            table.Cell(1, 1).SetContent(solver.h().t().ToString("F1") + distanceUnit);
+            table.Cell(1, 1).SetContent(solver.Settings.DepthDifferenceLimit.ToString("F1") + distanceUnit);
             tablePage = table.CreateTablePage(new PdfArea(document, 110d, columnY, 80d, pageBottom - columnY, true));
             page.Add(tablePage);
             lastCellArea = tablePage.CellArea(tablePage.LastRow, 0);
@@ -2549,11 +2547,11 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("Angle Gate");
-            table.Cell(0, 1).SetContent(solver.h().l().ToString("F1") + "°");
+            table.Cell(0, 1).SetContent(solver.Settings.AngleGate.ToString("F1") + "°");
             table.Cell(1, 0).SetContent("Known Heading Correction");
-            if (solver.h().a())
+            if (solver.Settings.KnownHeadingCorrection)
             {
-                table.Cell(1, 1).SetContent(solver.h().f().ToString("F1") + "°");
+                table.Cell(1, 1).SetContent(solver.Settings.KnownHeadingCorrectionValue.ToString("F1") + "°");
             }
             else
             {
@@ -2583,13 +2581,13 @@ public partial class MainForm : Form
             table.Columns[1].SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
             table.Columns[1].SetCellDecimalAlignment(27d);
             table.Cell(0, 0).SetContent("Transceiver Pitch Correction");
-            table.Cell(0, 1).SetContent(solver.h().aj().ToString("F2") + "°");
+            table.Cell(0, 1).SetContent(solver.Settings.TransceiverPitchCorrection.ToString("F2") + "°");
             table.Cell(1, 0).SetContent("Transceiver Roll Correction");
-            table.Cell(1, 1).SetContent(solver.h().h().ToString("F2") + "°");
+            table.Cell(1, 1).SetContent(solver.Settings.TransceiverRollCorrection.ToString("F2") + "°");
             table.Cell(2, 0).SetContent("Transceiver Heading Correction");
-            table.Cell(2, 1).SetContent(solver.h().v().ToString("F2") + "°");
+            table.Cell(2, 1).SetContent(solver.Settings.TransceiverHeadingCorrection.ToString("F2") + "°");
             table.Cell(3, 0).SetContent("Sound Velocity");
-            table.Cell(3, 1).SetContent(solver.h().ab().ToString("F1") + velocityUnit);
+            table.Cell(3, 1).SetContent(solver.Settings.SoundVelocityDuringCollection.ToString("F1") + velocityUnit);
             tablePage = table.CreateTablePage(new PdfArea(document, 110d, columnY, 80d, pageBottom - columnY, true));
             page.Add(tablePage);
             lastCellArea = tablePage.CellArea(tablePage.LastRow, 0);
@@ -2619,30 +2617,30 @@ public partial class MainForm : Form
             table.HeadersRow[1].SetContent("Beacon\n Eastings");
             table.CellRange(0, 1, 2, 6).SetCellDecimalAlignment(22d);
             table.CellRange(0, 1, 2, 6).SetContentAlignment(System.Drawing.ContentAlignment.MiddleRight);
-            table.Cell(0, 1).SetContent(solver.h().ah().ToString("F2") + distanceUnit);
-            table.Cell(1, 1).SetContent(solver.s().b().ToString("F2") + distanceUnit);
-            table.Cell(2, 1).SetContent(solver.b().b().ToString("F2") + distanceUnit);
+            table.Cell(0, 1).SetContent(solver.Settings.BeaconEastings.ToString("F2") + distanceUnit);
+            table.Cell(1, 1).SetContent(solver.BoxIn.BeaconEasting.ToString("F2") + distanceUnit);
+            table.Cell(2, 1).SetContent(solver.BoxInAccuracy.BeaconEasting.ToString("F2") + distanceUnit);
             table.HeadersRow[2].SetContent("Beacon\n Northings");
-            table.Cell(0, 2).SetContent(solver.h().r().ToString("F2") + distanceUnit);
-            table.Cell(1, 2).SetContent(solver.s().d().ToString("F2") + distanceUnit);
-            table.Cell(2, 2).SetContent(solver.b().d().ToString("F2") + distanceUnit);
+            table.Cell(0, 2).SetContent(solver.Settings.BeaconNorthings.ToString("F2") + distanceUnit);
+            table.Cell(1, 2).SetContent(solver.BoxIn.BeaconNorthing.ToString("F2") + distanceUnit);
+            table.Cell(2, 2).SetContent(solver.BoxInAccuracy.BeaconNorthing.ToString("F2") + distanceUnit);
             table.HeadersRow[3].SetContent("Beacon\n Depth");
-            table.Cell(0, 3).SetContent(solver.h().b().ToString("F2") + distanceUnit);
-            table.Cell(1, 3).SetContent(solver.s().e().ToString("F2") + distanceUnit);
-            table.Cell(2, 3).SetContent(solver.b().e().ToString("F2") + distanceUnit);
+            table.Cell(0, 3).SetContent(solver.Settings.BeaconDepth.ToString("F2") + distanceUnit);
+            table.Cell(1, 3).SetContent(solver.BoxIn.BeaconDepth.ToString("F2") + distanceUnit);
+            table.Cell(2, 3).SetContent(solver.BoxInAccuracy.BeaconDepth.ToString("F2") + distanceUnit);
             table.HeadersRow[4].SetContent("Sound\n Velocity");
             table.Columns[4].SetCellDecimalAlignment(27d);
-            table.Cell(0, 4).SetContent(solver.h().p().ToString("F2") + velocityUnit);
-            table.Cell(1, 4).SetContent(solver.s().c().ToString("F2") + velocityUnit);
-            table.Cell(2, 4).SetContent(solver.b().c().ToString("F2") + velocityUnit);
+            table.Cell(0, 4).SetContent(solver.Settings.SoundVelocityEstimate.ToString("F2") + velocityUnit);
+            table.Cell(1, 4).SetContent(solver.BoxIn.SoundVelocity.ToString("F2") + velocityUnit);
+            table.Cell(2, 4).SetContent(solver.BoxInAccuracy.SoundVelocity.ToString("F2") + velocityUnit);
             table.HeadersRow[5].SetContent("Transceiver\n Starboard\n Offset");
-            table.Cell(0, 5).SetContent(solver.h().y().ToString("F2") + distanceUnit);
-            table.Cell(1, 5).SetContent(solver.j().ToString("F2") + distanceUnit);
-            table.Cell(2, 5).SetContent(solver.b().g().ToString("F2") + distanceUnit);
+            table.Cell(0, 5).SetContent(solver.Settings.TransceiverStarboardOffset.ToString("F2") + distanceUnit);
+            table.Cell(1, 5).SetContent(solver.TransceiverStarboardOffset.ToString("F2") + distanceUnit);
+            table.Cell(2, 5).SetContent(solver.BoxInAccuracy.StarboardOffset.ToString("F2") + distanceUnit);
             table.HeadersRow[6].SetContent("Transceiver\n Forward\n Offset");
-            table.Cell(0, 6).SetContent(solver.h().x().ToString("F2") + distanceUnit);
-            table.Cell(1, 6).SetContent(solver.l().ToString("F2") + distanceUnit);
-            table.Cell(2, 6).SetContent(solver.b().f().ToString("F2") + distanceUnit);
+            table.Cell(0, 6).SetContent(solver.Settings.TransceiverForwardOffset.ToString("F2") + distanceUnit);
+            table.Cell(1, 6).SetContent(solver.TransceiverForwardOffset.ToString("F2") + distanceUnit);
+            table.Cell(2, 6).SetContent(solver.BoxInAccuracy.ForwardOffset.ToString("F2") + distanceUnit);
             table.Columns[0].SetColors(Color.Black, Color.Gainsboro);
             tablePage = table.CreateTablePage(new PdfArea(document, 20d, posY, 170d, pageBottom - posY, true));
             page.Add(tablePage);
@@ -2664,36 +2662,36 @@ public partial class MainForm : Form
             table.Cell(1, 0).SetContent("Calculated");
             table.Cell(2, 0).SetContent("Calculated Accuracy");
             table.HeadersRow[1].SetContent("Pitch\n Correction");
-            table.Cell(0, 1).SetContent(solver.h().aj().ToString("F2") + "°");
+            table.Cell(0, 1).SetContent(solver.Settings.TransceiverPitchCorrection.ToString("F2") + "°");
             // Attitude results, shown in bold red, and their accuracies are filled only when the
             // solver reports them. Otherwise those cells stay blank.
-            if (solver.p())
+            if (solver.HasAttitudeResults)
             {
                 table.CellRange(1, 1, 1, 3).SetCellBorderWidth(2.5, -2d);
                 table.Cell(1, 1).SetFont(boldFont);
                 table.Cell(1, 1).SetForegroundColor(Color.Red);
-                table.Cell(1, 1).SetContent(solver.q().d().ToString("F2") + "°");
-                table.Cell(2, 1).SetContent(solver.v().d().ToString("F2") + "°");
+                table.Cell(1, 1).SetContent(solver.Attitude.Pitch.ToString("F2") + "°");
+                table.Cell(2, 1).SetContent(solver.AttitudeAccuracy.Pitch.ToString("F2") + "°");
             }
 
             table.HeadersRow[2].SetContent("Roll\n Correction");
-            table.Cell(0, 2).SetContent(solver.h().h().ToString("F2") + "°");
-            if (solver.p())
+            table.Cell(0, 2).SetContent(solver.Settings.TransceiverRollCorrection.ToString("F2") + "°");
+            if (solver.HasAttitudeResults)
             {
                 table.Cell(1, 2).SetFont(boldFont);
                 table.Cell(1, 2).SetForegroundColor(Color.Red);
-                table.Cell(1, 2).SetContent(solver.q().c().ToString("F2") + "°");
-                table.Cell(2, 2).SetContent(solver.v().c().ToString("F2") + "°");
+                table.Cell(1, 2).SetContent(solver.Attitude.Roll.ToString("F2") + "°");
+                table.Cell(2, 2).SetContent(solver.AttitudeAccuracy.Roll.ToString("F2") + "°");
             }
 
             table.HeadersRow[3].SetContent("Heading\n Correction");
-            table.Cell(0, 3).SetContent(solver.h().v().ToString("F2") + "°");
-            if (solver.p())
+            table.Cell(0, 3).SetContent(solver.Settings.TransceiverHeadingCorrection.ToString("F2") + "°");
+            if (solver.HasAttitudeResults)
             {
                 table.Cell(1, 3).SetFont(boldFont);
                 table.Cell(1, 3).SetForegroundColor(Color.Red);
-                table.Cell(1, 3).SetContent(solver.q().b().ToString("F2") + "°");
-                table.Cell(2, 3).SetContent(solver.v().b().ToString("F2") + "°");
+                table.Cell(1, 3).SetContent(solver.Attitude.Heading.ToString("F2") + "°");
+                table.Cell(2, 3).SetContent(solver.AttitudeAccuracy.Heading.ToString("F2") + "°");
             }
 
             table.Columns[0].SetColors(Color.Black, Color.Gainsboro);
@@ -2725,39 +2723,39 @@ public partial class MainForm : Form
             table.Cell(3, 0).SetContent("86.5% Beacon Positions (2 sigma)");
             table.Cell(4, 0).SetContent("98.2% Beacon Positions (2 Drms)");
             table.HeadersRow[1].SetContent("Before CASIUS\n (distance)");
-            table.Cell(0, 1).SetContent(solver.a(39.35).ToString("F1") + distanceUnit);
-            table.Cell(1, 1).SetContent(solver.a(50d).ToString("F1") + distanceUnit);
-            table.Cell(2, 1).SetContent(solver.a(63.2).ToString("F1") + distanceUnit);
-            table.Cell(3, 1).SetContent(solver.a(86.5).ToString("F1") + distanceUnit);
-            table.Cell(4, 1).SetContent(solver.a(98.2).ToString("F1") + distanceUnit);
+            table.Cell(0, 1).SetContent(solver.DistanceBefore(39.35).ToString("F1") + distanceUnit);
+            table.Cell(1, 1).SetContent(solver.DistanceBefore(50d).ToString("F1") + distanceUnit);
+            table.Cell(2, 1).SetContent(solver.DistanceBefore(63.2).ToString("F1") + distanceUnit);
+            table.Cell(3, 1).SetContent(solver.DistanceBefore(86.5).ToString("F1") + distanceUnit);
+            table.Cell(4, 1).SetContent(solver.DistanceBefore(98.2).ToString("F1") + distanceUnit);
             table.HeadersRow[2].SetContent("After CASIUS\n (distance)");
-            if (solver.p())
+            if (solver.HasAttitudeResults)
             {
-                table.Cell(0, 2).SetContent(solver.b(39.35).ToString("F1") + distanceUnit);
-                table.Cell(1, 2).SetContent(solver.b(50d).ToString("F1") + distanceUnit);
-                table.Cell(2, 2).SetContent(solver.b(63.2).ToString("F1") + distanceUnit);
-                table.Cell(3, 2).SetContent(solver.b(86.5).ToString("F1") + distanceUnit);
-                table.Cell(4, 2).SetContent(solver.b(98.2).ToString("F1") + distanceUnit);
+                table.Cell(0, 2).SetContent(solver.DistanceAfter(39.35).ToString("F1") + distanceUnit);
+                table.Cell(1, 2).SetContent(solver.DistanceAfter(50d).ToString("F1") + distanceUnit);
+                table.Cell(2, 2).SetContent(solver.DistanceAfter(63.2).ToString("F1") + distanceUnit);
+                table.Cell(3, 2).SetContent(solver.DistanceAfter(86.5).ToString("F1") + distanceUnit);
+                table.Cell(4, 2).SetContent(solver.DistanceAfter(98.2).ToString("F1") + distanceUnit);
             }
 
             table.HeadersRow[3].SetContent("Before CASIUS\n (% depth)");
-            double beaconDepth = solver.s().e();
+            double beaconDepth = solver.BoxIn.BeaconDepth;
             // The percent-of-depth columns divide each distance by the calculated beacon depth.
             // For example, 2.0 at a depth of 100 gives "2.00". A zero depth gives an infinite or
             // NaN cell.
-            table.Cell(0, 3).SetContent((solver.a(39.35) * 100.0 / beaconDepth).ToString("F2"));
-            table.Cell(1, 3).SetContent((solver.a(50d) * 100.0 / beaconDepth).ToString("F2"));
-            table.Cell(2, 3).SetContent((solver.a(63.2) * 100.0 / beaconDepth).ToString("F2"));
-            table.Cell(3, 3).SetContent((solver.a(86.5) * 100.0 / beaconDepth).ToString("F2"));
-            table.Cell(4, 3).SetContent((solver.a(98.2) * 100.0 / beaconDepth).ToString("F2"));
+            table.Cell(0, 3).SetContent((solver.DistanceBefore(39.35) * 100.0 / beaconDepth).ToString("F2"));
+            table.Cell(1, 3).SetContent((solver.DistanceBefore(50d) * 100.0 / beaconDepth).ToString("F2"));
+            table.Cell(2, 3).SetContent((solver.DistanceBefore(63.2) * 100.0 / beaconDepth).ToString("F2"));
+            table.Cell(3, 3).SetContent((solver.DistanceBefore(86.5) * 100.0 / beaconDepth).ToString("F2"));
+            table.Cell(4, 3).SetContent((solver.DistanceBefore(98.2) * 100.0 / beaconDepth).ToString("F2"));
             table.HeadersRow[4].SetContent("After CASIUS\n (% depth)");
-            if (solver.p())
+            if (solver.HasAttitudeResults)
             {
-                table.Cell(0, 4).SetContent((solver.b(39.35) * 100.0 / beaconDepth).ToString("F2"));
-                table.Cell(1, 4).SetContent((solver.b(50d) * 100.0 / beaconDepth).ToString("F2"));
-                table.Cell(2, 4).SetContent((solver.b(63.2) * 100.0 / beaconDepth).ToString("F2"));
-                table.Cell(3, 4).SetContent((solver.b(86.5) * 100.0 / beaconDepth).ToString("F2"));
-                table.Cell(4, 4).SetContent((solver.b(98.2) * 100.0 / beaconDepth).ToString("F2"));
+                table.Cell(0, 4).SetContent((solver.DistanceAfter(39.35) * 100.0 / beaconDepth).ToString("F2"));
+                table.Cell(1, 4).SetContent((solver.DistanceAfter(50d) * 100.0 / beaconDepth).ToString("F2"));
+                table.Cell(2, 4).SetContent((solver.DistanceAfter(63.2) * 100.0 / beaconDepth).ToString("F2"));
+                table.Cell(3, 4).SetContent((solver.DistanceAfter(86.5) * 100.0 / beaconDepth).ToString("F2"));
+                table.Cell(4, 4).SetContent((solver.DistanceAfter(98.2) * 100.0 / beaconDepth).ToString("F2"));
             }
 
             tablePage = table.CreateTablePage(new PdfArea(document, 20d, posY, 170d, pageBottom - posY, true));
@@ -2784,16 +2782,16 @@ public partial class MainForm : Form
             table.Cell(2, 0).SetContent("Number Depth Aided");
             table.Cell(3, 0).SetContent("Average weighted residuals");
             table.HeadersRow[1].SetContent("Beacon\n BoxIn");
-            table.Cell(0, 1).SetContent(solver.t().ToString());
-            table.Cell(1, 1).SetContent(solver.o().ToString());
-            table.Cell(3, 1).SetContent(solver.m().ToString("F3"));
+            table.Cell(0, 1).SetContent(solver.BoxInIterations.ToString());
+            table.Cell(1, 1).SetContent(solver.BoxInFixesUsed.ToString());
+            table.Cell(3, 1).SetContent(solver.BoxInAverageResidual.ToString("F3"));
             table.HeadersRow[2].SetContent("Transceiver\n Attitude");
-            if (solver.p())
+            if (solver.HasAttitudeResults)
             {
-                table.Cell(0, 2).SetContent(solver.r().ToString());
-                table.Cell(1, 2).SetContent(solver.d().ToString());
-                table.Cell(2, 2).SetContent(solver.n().ToString());
-                table.Cell(3, 2).SetContent(solver.i().ToString("F3"));
+                table.Cell(0, 2).SetContent(solver.AttitudeIterations.ToString());
+                table.Cell(1, 2).SetContent(solver.AttitudeFixesUsed.ToString());
+                table.Cell(2, 2).SetContent(solver.DepthAidedCount.ToString());
+                table.Cell(3, 2).SetContent(solver.AttitudeAverageResidual.ToString("F3"));
             }
 
             table.Columns[0].SetColors(Color.Black, Color.Gainsboro);
@@ -2808,7 +2806,7 @@ public partial class MainForm : Form
                 // 127.5 mm of vertical space, so two fit on a page.
                 int chartHeight = System.Convert.ToInt32(800 * 0.75);
                 Stream chartStream = new MemoryStream();
-                if (resultsForm.c(chartStream, 800, chartHeight, 130f))
+                if (resultsForm.DrawPlanChart(chartStream, 800, chartHeight, 130f))
                 {
                     PdfImage chartImage = document.NewImage(chartStream);
                     page.Add(chartImage, 20d, pageTop, 119.52941176470587);
@@ -2822,8 +2820,8 @@ public partial class MainForm : Form
             int usedCount = 0;
             foreach (ListViewItem listItem in fileList.Items)
             {
-                DataSetItem item = (DataSetItem)listItem.Tag;
-                if (item.n())
+                GenericSeries item = (GenericSeries)listItem.Tag;
+                if (item.IsVisible)
                 {
                     usedCount = usedCount + 1;
                 }
@@ -2841,25 +2839,25 @@ public partial class MainForm : Form
             int row = 0;
             foreach (ListViewItem listItem in fileList.Items)
             {
-                DataSetItem item = (DataSetItem)listItem.Tag;
-                if (item.n())
+                GenericSeries item = (GenericSeries)listItem.Tag;
+                if (item.IsVisible)
                 {
-                    table.Cell(row, 0).SetContent(item.m());
-                    string fileName = item.l().b();
+                    table.Cell(row, 0).SetContent(item.SeriesName);
+                    string fileName = item.FileInfo.FileName;
                     table.Cell(row, 1).SetContent(fileName);
-                    if (item.l().e() < cutoff)
+                    if (item.FileInfo.StartTime < cutoff)
                     {
-                        table.Cell(row, 2).SetContent(item.l().e().ToString("T"));
-                        table.Cell(row, 3).SetContent(item.l().d().ToString("T"));
+                        table.Cell(row, 2).SetContent(item.FileInfo.StartTime.ToString("T"));
+                        table.Cell(row, 3).SetContent(item.FileInfo.EndTime.ToString("T"));
                     }
                     else
                     {
-                        table.Cell(row, 2).SetContent(item.l().e().ToString("G"));
-                        table.Cell(row, 3).SetContent(item.l().d().ToString("G"));
+                        table.Cell(row, 2).SetContent(item.FileInfo.StartTime.ToString("G"));
+                        table.Cell(row, 3).SetContent(item.FileInfo.EndTime.ToString("G"));
                     }
 
-                    table.Cell(row, 4).SetContent(item.l().f().ToString());
-                    table.Cell(row, 5).SetContent(item.l().c().ToString());
+                    table.Cell(row, 4).SetContent(item.FileInfo.AcousticCount.ToString());
+                    table.Cell(row, 5).SetContent(item.FileInfo.PositionCount.ToString());
                     row = row + 1;
                 }
             }
@@ -2893,7 +2891,7 @@ public partial class MainForm : Form
                 posY = pageTop;
                 int chartHeight = System.Convert.ToInt32(800 * 0.75);
                 Stream chartStream = new MemoryStream();
-                if (resultsForm.b(chartStream, 800, chartHeight, 130f))
+                if (resultsForm.DrawRangeResidualChart(chartStream, 800, chartHeight, 130f))
                 {
                     PdfImage chartImage = document.NewImage(chartStream);
                     page.Add(chartImage, 20d, pageTop, 119.52941176470587);
@@ -2901,20 +2899,20 @@ public partial class MainForm : Form
                 }
 
                 chartStream = new MemoryStream();
-                if (resultsForm.d(chartStream, 800, chartHeight, 130f))
+                if (resultsForm.DrawBeforeChart(chartStream, 800, chartHeight, 130f))
                 {
                     PdfImage chartImage = document.NewImage(chartStream);
                     page.Add(chartImage, 20d, posY, 119.52941176470587);
                 }
 
                 posY = posY + 127.5;
-                if (solver.p())
+                if (solver.HasAttitudeResults)
                 {
                     page = document.NewPage();
                     pages.Add(page);
                     posY = pageTop;
                     chartStream = new MemoryStream();
-                    if (resultsForm.a(chartStream, 800, chartHeight, 130f))
+                    if (resultsForm.DrawAfterChart(chartStream, 800, chartHeight, 130f))
                     {
                         PdfImage chartImage = document.NewImage(chartStream);
                         page.Add(chartImage, 20d, pageTop, 119.52941176470587);
@@ -2922,7 +2920,7 @@ public partial class MainForm : Form
                     }
 
                     chartStream = new MemoryStream();
-                    if (resultsForm.e(chartStream, 800, chartHeight, 130f))
+                    if (resultsForm.DrawAttitudeResidualChart(chartStream, 800, chartHeight, 130f))
                     {
                         PdfImage chartImage = document.NewImage(chartStream);
                         page.Add(chartImage, 20d, posY, 119.52941176470587);
@@ -2979,7 +2977,7 @@ public partial class MainForm : Form
         {
             MessageBox.Show("No Results available to PDF");
         }
-        else if (!currentSolver.e())
+        else if (!currentSolver.HasResults)
         {
             MessageBox.Show("No Results available to PDF");
         }
@@ -3070,20 +3068,20 @@ public partial class MainForm : Form
         Cursor.Current = Cursors.WaitCursor;
         UpdateSettingsFromControls();
         var settingsElement = document.CreateElement("Settings");
-        settings.b(settingsElement, document);
+        settings.WriteXml(settingsElement, document);
         root.AppendChild(settingsElement);
         var beaconsElement = document.CreateElement("Beacons");
-        beacons.b(beaconsElement, document);
+        beacons.WriteXml(beaconsElement, document);
         root.AppendChild(beaconsElement);
         var transceiversElement = document.CreateElement("Transceivers");
-        transceivers.b(transceiversElement, document);
+        transceivers.WriteXml(transceiversElement, document);
         root.AppendChild(transceiversElement);
         var dataSetsElement = document.CreateElement("DataSets");
         // Every listed data set is saved, whether ticked or not. The ticked state itself is not
         // part of what is written here.
         foreach (ListViewItem listItem in fileList.Items)
         {
-            ((DataSetItem)listItem.Tag).e(dataSetsElement, document);
+            ((GenericSeries)listItem.Tag).WriteXml(dataSetsElement, document);
         }
 
         root.AppendChild(dataSetsElement);
@@ -3151,23 +3149,23 @@ public partial class MainForm : Form
         Cursor.Current = Cursors.WaitCursor;
 
         ListViewItem listItem;
-        DataSetItem item;
-        DataSetInfo info;
+        GenericSeries item;
+        RecordFileInfo info;
         // Loaded sections are merged into the current state. Data sets are appended to the list,
         // not substituted for existing ones.
         foreach (System.Xml.XmlElement section in root.ChildNodes)
         {
             if (section.Name.Equals("Settings"))
             {
-                settings.a(section, document);
+                settings.ReadXml(section, document);
             }
             else if (section.Name.Equals("Beacons"))
             {
-                beacons.a(section, document);
+                beacons.ReadXml(section, document);
             }
             else if (section.Name.Equals("Transceivers"))
             {
-                transceivers.a(section, document);
+                transceivers.ReadXml(section, document);
             }
             else if (section.Name.Equals("DataSets"))
             {
@@ -3185,55 +3183,55 @@ public partial class MainForm : Form
                         // skipped without a message.
                         if (type.Equals("V5"))
                         {
-                            item = new V5DataSet(dataSetElement, document);
+                            item = new AcousticDataSet(dataSetElement, document);
                         }
                         else if (type.Equals("V6"))
                         {
-                            item = new V6DataSet(dataSetElement, document);
+                            item = new SurveyLog(dataSetElement, document);
                         }
 
                         if (item != null)
                         {
-                            info = item.l();
-                            colour = FormatHelper.a(fileList.Items.Count);
-                            item.a(colour);
-                            listItem = new ListViewItem(item.m());
+                            info = item.FileInfo;
+                            colour = GeneralUtilities.PaletteColor(fileList.Items.Count);
+                            item.SeriesColor = colour;
+                            listItem = new ListViewItem(item.SeriesName);
                             // Loaded data sets always start ticked, whatever state they had when
                             // saved.
                             listItem.Checked = true;
-                            listItem.SubItems.Add(info.b());
+                            listItem.SubItems.Add(info.FileName);
                             cutoff = new DateTime(1000, 1, 1, 0, 0, 0);
                             int positionCount, acousticCount;
                             DateTime endTime, startTime;
-                            if (info.e() < cutoff)
+                            if (info.StartTime < cutoff)
                             {
                                 DateTime end;
-                                DateTime start = info.e();
+                                DateTime start = info.StartTime;
                                 listItem.SubItems.Add(start.ToString("T"));
-                                end = info.d();
+                                end = info.EndTime;
                                 listItem.SubItems.Add(end.ToString("T"));
                             }
                             else
                             {
-                                startTime = info.e();
+                                startTime = info.StartTime;
                                 listItem.SubItems.Add(startTime.ToString("G"));
-                                endTime = info.d();
+                                endTime = info.EndTime;
                                 listItem.SubItems.Add(endTime.ToString("G"));
                             }
 
-                            acousticCount = info.f();
+                            acousticCount = info.AcousticCount;
                             listItem.SubItems.Add(acousticCount.ToString());
-                            positionCount = info.c();
+                            positionCount = info.PositionCount;
                             listItem.SubItems.Add(positionCount.ToString());
                             listItem.Tag = item;
                             fileList.Items.Add(listItem);
                             dataMenu.Enabled = true;
                             clearAllDataMenu.Enabled = true;
-                            item.f(settings);
+                            item.Render(settings);
                             results = resultsForm;
                             if (results != null)
                             {
-                                results.a(item);
+                                results.AddDataSet(item);
                                 resultsForm.BringToFront();
                             }
                             else
@@ -3241,7 +3239,7 @@ public partial class MainForm : Form
                                 resultsForm = new ResultsForm(this, dataPath);
                                 viewResultsMenu.Enabled = true;
                                 savePdfReportMenu.Enabled = true;
-                                resultsForm.a(item);
+                                resultsForm.AddDataSet(item);
                                 resultsForm.Show();
                             }
                         }
@@ -3297,8 +3295,8 @@ public partial class MainForm : Form
 
         // The collections are replaced, not emptied. The settings object and the text boxes keep
         // their current values.
-        beacons = new BeaconCollection();
-        transceivers = new TransceiverCollection();
+        beacons = new BeaconList();
+        transceivers = new TransceiverList();
         RefreshComboBoxes();
         disposable = resultsForm;
         if (disposable != null)
@@ -3320,7 +3318,7 @@ public partial class MainForm : Form
     private void exportAfterCsvMenu_Click(object sender, System.EventArgs e)
     {
         // Export is allowed only after a run that reports attitude results.
-        if (solver == null || !solver.p())
+        if (solver == null || !solver.HasAttitudeResults)
         {
             return;
         }
@@ -3352,8 +3350,8 @@ public partial class MainForm : Form
                     // reports.
                     stream = new FileStream(fileNames[fileIndex], FileMode.Create, FileAccess.Write, FileShare.Write);
                     writer = new StreamWriter(stream);
-                    DoubleMatrix positions = solver.u();
-                    int rowCount = solver.c();
+                    DoubleMatrix positions = solver.AfterPositions;
+                    int rowCount = solver.AfterPositionCount;
                     int row = 0;
                     if (0 < rowCount)
                     {
@@ -3424,7 +3422,7 @@ public partial class MainForm : Form
         {
             try
             {
-                k();
+                ReleaseResources();
             }
             finally
             {

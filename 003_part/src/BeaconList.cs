@@ -19,8 +19,8 @@ public class BeaconList : IDisposable
             XmlElement xmlElement = document.CreateElement("Beacon");
             string value = (string)beacons.GetByIndex(i);
             int value2 = (int)beacons.GetKey(i);
-            XmlHelper.AddTextElement(document, xmlElement, "Index", value2.ToString());
-            XmlHelper.AddTextElement(document, xmlElement, "Name", value);
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", value2.ToString());
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", value);
             parent.AppendChild(xmlElement);
         }
     }

@@ -48,6 +48,7 @@ public class SurveySettings
     double m_transceiverRollCorrection;
     double m_transceiverHeadingCorrection;
     double m_boresightCorrection;
+    double m_soundVelocityFiddle;
 
     string comments;
     string vessel;
@@ -79,78 +80,78 @@ public class SurveySettings
     public void WriteXml(XmlElement xmlelement, XmlDocument xmldocument)
     {
         int i = m_transceiver;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverIndex", i.ToString());
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverIndex", i.ToString());
         int j = m_beacon;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconIndex", j.ToString());
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconIndex", j.ToString());
         double d31 = m_turnAroundTime;
         // "F3" uses the current culture's decimal separator, so the text depends on the machine
         // that saved it.
-        XmlHelper.a(xmldocument, xmlelement, "TurnAroundTime", d31.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TurnAroundTime", d31.ToString("F3"));
         double d32 = m_beaconEastings;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconEastings", d32.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconEastings", d32.ToString("F3"));
         double d33 = m_beaconNorthings;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconNorthings", d33.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconNorthings", d33.ToString("F3"));
         double d34 = m_beaconDepth;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconDepth", d34.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepth", d34.ToString("F3"));
         double d35 = m_soundVelocityCollect;
-        XmlHelper.a(xmldocument, xmlelement, "SoundVelocityDuringCollection", d35.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityDuringCollection", d35.ToString("F3"));
         double d36 = m_soundVelocityEstimate;
-        XmlHelper.a(xmldocument, xmlelement, "SoundVelocityEstimate", d36.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityEstimate", d36.ToString("F3"));
         double d43 = m_transceiverStarboard;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverStarboardOffset", d43.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverStarboardOffset", d43.ToString("F3"));
         double d44 = m_transceiverForward;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverForwardOffset", d44.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverForwardOffset", d44.ToString("F3"));
         double d45 = m_transceiverDepthOffset;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverDepthOffset", d45.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthOffset", d45.ToString("F3"));
         double d46 = m_transceiverDepth;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverDepth", d46.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepth", d46.ToString("F3"));
         double d47 = m_antennaStarboard;
-        XmlHelper.a(xmldocument, xmlelement, "AntennaStarboardOffset", d47.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaStarboardOffset", d47.ToString("F3"));
         double d48 = m_antennaForward;
-        XmlHelper.a(xmldocument, xmlelement, "AntennaForwardOffset", d48.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaForwardOffset", d48.ToString("F3"));
         double d49 = m_antennaHeight;
-        XmlHelper.a(xmldocument, xmlelement, "AntennaHeightOffset", d49.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaHeightOffset", d49.ToString("F3"));
         double d50 = m_dGPSLag;
-        XmlHelper.a(xmldocument, xmlelement, "DGPSLag", d50.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSLag", d50.ToString("F3"));
         double d51 = m_rangeError;
-        XmlHelper.a(xmldocument, xmlelement, "RangeError", d51.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeError", d51.ToString("F3"));
         double d52 = m_rangeGateError;
-        XmlHelper.a(xmldocument, xmlelement, "RangeGateError", d52.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeGateError", d52.ToString("F3"));
         double d53 = m_dGPSError;
-        XmlHelper.a(xmldocument, xmlelement, "DGPSError", d53.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSError", d53.ToString("F3"));
         double d54 = m_beaconPositionError;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconPositionError", d54.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconPositionError", d54.ToString("F3"));
         double d55 = m_beaconDepthError;
-        XmlHelper.a(xmldocument, xmlelement, "BeaconDepthError", d55.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepthError", d55.ToString("F3"));
         double d56 = m_soundVelocityError;
-        XmlHelper.a(xmldocument, xmlelement, "SoundVelocityError", d56.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityError", d56.ToString("F3"));
         double d57 = m_transceiverDepthError;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverDepthError", d57.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthError", d57.ToString("F3"));
         double d58 = m_transceiverOffsetError;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverOffsetError", d58.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverOffsetError", d58.ToString("F3"));
         double d59 = m_boresightAngleLimit;
-        XmlHelper.a(xmldocument, xmlelement, "BoresightAngleLimit", d59.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BoresightAngleLimit", d59.ToString("F3"));
         double d60 = m_depthDifferenceLimit;
-        XmlHelper.a(xmldocument, xmlelement, "DepthDifferenceLimit", d60.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DepthDifferenceLimit", d60.ToString("F3"));
         double d61 = m_angleGate;
-        XmlHelper.a(xmldocument, xmlelement, "AngleGate", d61.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AngleGate", d61.ToString("F3"));
         // The value is written only while the flag is set. ReadXml relies on the element's absence
         // to clear the flag.
         if (m_knownHeadingCorrection) {
             double d64 = m_knownHeadingCorrectionVal;
-            XmlHelper.a(xmldocument, xmlelement, "KnownHeadingCorrection", d64.ToString("F3"));
+            GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "KnownHeadingCorrection", d64.ToString("F3"));
         }
         double d65 = m_transceiverPitchCorrection;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverToShipPitchCorrection", d65.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipPitchCorrection", d65.ToString("F3"));
         double d66 = m_transceiverRollCorrection;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverToShipRollCorrection", d66.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipRollCorrection", d66.ToString("F3"));
         double d67 = m_transceiverHeadingCorrection;
-        XmlHelper.a(xmldocument, xmlelement, "TransceiverToShipHeadingCorrection", d67.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipHeadingCorrection", d67.ToString("F3"));
         // The string fields are written as given, so any text entered by the user ends up in the
         // file.
-        XmlHelper.a(xmldocument, xmlelement, "Comment", comments);
-        XmlHelper.a(xmldocument, xmlelement, "VesselName", vessel);
-        XmlHelper.a(xmldocument, xmlelement, "DeviceNumber", deNo);
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "Comment", comments);
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "VesselName", vessel);
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DeviceNumber", deNo);
     }
     
     /// <summary>
@@ -458,6 +459,422 @@ public class SurveySettings
         set
         {
             comments = value;
+        }
+    }
+
+    public int BeaconIndex
+    {
+        get
+        {
+            return m_beacon;
+        }
+
+        set
+        {
+            m_beacon = value;
+        }
+    }
+
+    public double BeaconEastings
+    {
+        get
+        {
+            return m_beaconEastings;
+        }
+
+        set
+        {
+            m_beaconEastings = value;
+        }
+    }
+
+    public double BeaconNorthings
+    {
+        get
+        {
+            return m_beaconNorthings;
+        }
+
+        set
+        {
+            m_beaconNorthings = value;
+        }
+    }
+
+    public double BeaconDepth
+    {
+        get
+        {
+            return m_beaconDepth;
+        }
+
+        set
+        {
+            m_beaconDepth = value;
+        }
+    }
+
+    public double SoundVelocityDuringCollection
+    {
+        get
+        {
+            return m_soundVelocityCollect;
+        }
+
+        set
+        {
+            m_soundVelocityCollect = value;
+        }
+    }
+
+    public double SoundVelocityEstimate
+    {
+        get
+        {
+            return m_soundVelocityEstimate;
+        }
+
+        set
+        {
+            m_soundVelocityEstimate = value;
+        }
+    }
+
+    public double TransceiverStarboardOffset
+    {
+        get
+        {
+            return m_transceiverStarboard;
+        }
+
+        set
+        {
+            m_transceiverStarboard = value;
+        }
+    }
+
+    public double TransceiverForwardOffset
+    {
+        get
+        {
+            return m_transceiverForward;
+        }
+
+        set
+        {
+            m_transceiverForward = value;
+        }
+    }
+
+    public double TransceiverDepthOffset
+    {
+        get
+        {
+            return m_transceiverDepthOffset;
+        }
+
+        set
+        {
+            m_transceiverDepthOffset = value;
+        }
+    }
+
+    public double TransceiverDepth
+    {
+        get
+        {
+            return m_transceiverDepth;
+        }
+
+        set
+        {
+            m_transceiverDepth = value;
+        }
+    }
+
+    public double AntennaStarboardOffset
+    {
+        get
+        {
+            return m_antennaStarboard;
+        }
+
+        set
+        {
+            m_antennaStarboard = value;
+        }
+    }
+
+    public double AntennaForwardOffset
+    {
+        get
+        {
+            return m_antennaForward;
+        }
+
+        set
+        {
+            m_antennaForward = value;
+        }
+    }
+
+    public double AntennaHeightOffset
+    {
+        get
+        {
+            return m_antennaHeight;
+        }
+
+        set
+        {
+            m_antennaHeight = value;
+        }
+    }
+
+    public double DGPSLag
+    {
+        get
+        {
+            return m_dGPSLag;
+        }
+
+        set
+        {
+            m_dGPSLag = value;
+        }
+    }
+
+    public double RangeError
+    {
+        get
+        {
+            return m_rangeError;
+        }
+
+        set
+        {
+            m_rangeError = value;
+        }
+    }
+
+    public double RangeGateError
+    {
+        get
+        {
+            return m_rangeGateError;
+        }
+
+        set
+        {
+            m_rangeGateError = value;
+        }
+    }
+
+    public double DGPSError
+    {
+        get
+        {
+            return m_dGPSError;
+        }
+
+        set
+        {
+            m_dGPSError = value;
+        }
+    }
+
+    public double BeaconPositionError
+    {
+        get
+        {
+            return m_beaconPositionError;
+        }
+
+        set
+        {
+            m_beaconPositionError = value;
+        }
+    }
+
+    public double BeaconDepthError
+    {
+        get
+        {
+            return m_beaconDepthError;
+        }
+
+        set
+        {
+            m_beaconDepthError = value;
+        }
+    }
+
+    public double SoundVelocityError
+    {
+        get
+        {
+            return m_soundVelocityError;
+        }
+
+        set
+        {
+            m_soundVelocityError = value;
+        }
+    }
+
+    public double TransceiverDepthError
+    {
+        get
+        {
+            return m_transceiverDepthError;
+        }
+
+        set
+        {
+            m_transceiverDepthError = value;
+        }
+    }
+
+    public double TransceiverOffsetError
+    {
+        get
+        {
+            return m_transceiverOffsetError;
+        }
+
+        set
+        {
+            m_transceiverOffsetError = value;
+        }
+    }
+
+    public double BoresightAngleLimit
+    {
+        get
+        {
+            return m_boresightAngleLimit;
+        }
+
+        set
+        {
+            m_boresightAngleLimit = value;
+        }
+    }
+
+    public double DepthDifferenceLimit
+    {
+        get
+        {
+            return m_depthDifferenceLimit;
+        }
+
+        set
+        {
+            m_depthDifferenceLimit = value;
+        }
+    }
+
+    public double AngleGate
+    {
+        get
+        {
+            return m_angleGate;
+        }
+
+        set
+        {
+            m_angleGate = value;
+        }
+    }
+
+    public double KnownHeadingCorrectionValue
+    {
+        get
+        {
+            return m_knownHeadingCorrectionVal;
+        }
+
+        set
+        {
+            m_knownHeadingCorrectionVal = value;
+        }
+    }
+
+    public double TransceiverPitchCorrection
+    {
+        get
+        {
+            return m_transceiverPitchCorrection;
+        }
+
+        set
+        {
+            m_transceiverPitchCorrection = value;
+        }
+    }
+
+    public double TransceiverRollCorrection
+    {
+        get
+        {
+            return m_transceiverRollCorrection;
+        }
+
+        set
+        {
+            m_transceiverRollCorrection = value;
+        }
+    }
+
+    public double TransceiverHeadingCorrection
+    {
+        get
+        {
+            return m_transceiverHeadingCorrection;
+        }
+
+        set
+        {
+            m_transceiverHeadingCorrection = value;
+        }
+    }
+
+    public string VesselName
+    {
+        get
+        {
+            return vessel;
+        }
+
+        set
+        {
+            vessel = value;
+        }
+    }
+
+    public string DeviceNumber
+    {
+        get
+        {
+            return deNo;
+        }
+
+        set
+        {
+            deNo = value;
+        }
+    }
+
+    public double SoundVelocityFiddle
+    {
+        get
+        {
+            return m_soundVelocityFiddle;
+        }
+
+        set
+        {
+            m_soundVelocityFiddle = value;
         }
     }
 

@@ -19,8 +19,8 @@ public class TransceiverList : IDisposable
             XmlElement xmlElement = document.CreateElement("Transceiver");
             string value = (string)transceivers.GetByIndex(i);
             int value2 = (int)transceivers.GetKey(i);
-            XmlHelper.AddTextElement(document, xmlElement, "Index", value2.ToString());
-            XmlHelper.AddTextElement(document, xmlElement, "Name", value);
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", value2.ToString());
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", value);
             parent.AppendChild(xmlElement);
         }
     }

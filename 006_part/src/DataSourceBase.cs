@@ -11,7 +11,7 @@ public abstract class DataSourceBase
 	[return: MarshalAs(UnmanagedType.U1)]
 	public abstract bool TryImport(string filename);
 	[return: MarshalAs(UnmanagedType.U1)]
-	public abstract bool TryExport(string str, ig action, gf errorCheck);
+	public abstract bool TryExport(string str, TransceiverList action, BeaconList errorCheck);
 	public string Label
 	{
 		get {

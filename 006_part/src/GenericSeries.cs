@@ -13,8 +13,8 @@ public abstract class GenericSeries : IDisposable
 	protected object sourceTag;
 	protected object sourceValue;
 	protected object sourceLabel;
-	protected cu primaryCollection;
-	protected cu secondaryCollection;
+	protected ArrayList primaryCollection;
+	protected ArrayList secondaryCollection;
 	protected RecordFileInfo fileInfo;
 	protected string seriesName;
 	protected Color seriesColor;
@@ -24,9 +24,9 @@ public abstract class GenericSeries : IDisposable
 	protected string vesselName;
 	protected string units;
 
-	public abstract void Render(cc sFileName);
+	public abstract void Render(SurveySettings sFileName);
 
-	public abstract void Update(cc doc);
+	public abstract void Update(SurveySettings doc);
 
 	/// <summary>
 	/// Rebuilds only the name, vessel, units and file info from GenericData; records, colour and
@@ -36,8 +36,8 @@ public abstract class GenericSeries : IDisposable
 	{
 		listA = new SortedRecordList();
 		listB = new SortedRecordList();
-		this.primaryCollection = new cu();
-		this.secondaryCollection = new cu();
+		this.primaryCollection = new ArrayList();
+		this.secondaryCollection = new ArrayList();
 		sourceTag = null;
 		sourceValue = null;
 		sourceLabel = null;
@@ -87,8 +87,8 @@ public abstract class GenericSeries : IDisposable
 	{
 		listA = new SortedRecordList();
 		listB = new SortedRecordList();
-		this.primaryCollection = new cu();
-		this.secondaryCollection = new cu();
+		this.primaryCollection = new ArrayList();
+		this.secondaryCollection = new ArrayList();
 		sourceTag = null;
 		sourceValue = null;
 		sourceLabel = null;
@@ -106,13 +106,25 @@ public abstract class GenericSeries : IDisposable
 		set => vesselName = value;
 	}
 
+	public string SeriesName
+	{
+		get => seriesName;
+		set => seriesName = value;
+	}
+
+	public string Units
+	{
+		get => units;
+		set => units = value;
+	}
+
 	public object SourceTag
 	{
 		get => sourceTag;
 		set => sourceTag = value;
 	}
 
-	public cu PrimaryCollection
+	public ArrayList PrimaryCollection
 	{
 		get => primaryCollection;
 		set => primaryCollection = value;
@@ -170,9 +182,9 @@ public abstract class GenericSeries : IDisposable
 	public virtual void WriteXml(XmlElement root, XmlDocument xmldoc)
 	{
 		XmlElement xmlElement = xmldoc.CreateElement("GenericData");
-		j1.AddNode(xmldoc, xmlElement, "SeriesName", seriesName);
-		j1.AddNode(xmldoc, xmlElement, "VesselName", vesselName);
-		j1.AddNode(xmldoc, xmlElement, "Units", units);
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "SeriesName", seriesName);
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "VesselName", vesselName);
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "Units", units);
 		XmlElement xmlElement2 = xmldoc.CreateElement("FileInfo");
 		fileInfo.WriteXml(xmlElement2, xmldoc);
 		xmlElement.AppendChild(xmlElement2);

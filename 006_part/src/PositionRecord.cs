@@ -2,9 +2,9 @@ using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
-/// Northing is written out but no property exposes it here.
+/// A timed easting and northing; its constructors stand in the other part of this class.
 /// </summary>
-public class PositionRecord : TimedRecord
+public partial class PositionRecord : TimedRecord
 {
 	private double easting;
 
@@ -18,8 +18,8 @@ public class PositionRecord : TimedRecord
 	{
 		XmlElement newFixElem = xmldoc.CreateElement("PositionRecord");
 		base.WriteXml(newFixElem, xmldoc);
-		j1.AddNode(xmldoc, newFixElem, "E", this.easting.ToString("F3"));
-		j1.AddNode(xmldoc, newFixElem, "N", this.northing.ToString("F3"));
+		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "E", this.easting.ToString("F3"));
+		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "N", this.northing.ToString("F3"));
 		xmlElem.AppendChild(newFixElem);
 	}
 
@@ -27,6 +27,12 @@ public class PositionRecord : TimedRecord
 	{
 		get => this.easting;
 		set => this.easting = value;
+	}
+
+	public double Northing
+	{
+		get => this.northing;
+		set => this.northing = value;
 	}
 
 	/// <summary>

@@ -59,14 +59,14 @@ public class RecordFileInfo : IDisposable
 
 	public void WriteXml(XmlElement xmlElem, XmlDocument xmldoc)
 	{
-		j1.AddNode(xmldoc, xmlElem, "StartTime", startTime.ToString("o"));
-		j1.AddNode(xmldoc, xmlElem, "EndTime", endTime.ToString("o"));
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "StartTime", startTime.ToString("o"));
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "EndTime", endTime.ToString("o"));
 		// Written in the same element names and order that the XML constructor reads.
 		int seriesCount = acousticCount;
-		j1.AddNode(xmldoc, xmlElem, "NoAcoustic", seriesCount.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoAcoustic", seriesCount.ToString());
 		seriesCount = positionCount;
-		j1.AddNode(xmldoc, xmlElem, "NoPosition", seriesCount.ToString());
-		j1.AddNode(xmldoc, xmlElem, "FileName", fileName);
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoPosition", seriesCount.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "FileName", fileName);
 	}
 
 	public string FileName

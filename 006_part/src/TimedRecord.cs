@@ -36,7 +36,7 @@ public class TimedRecord : IComparable, IDisposable
 		timestamp = time;
 	}
 
-	public virtual void WriteXml(XmlElement xmlElem, XmlDocument xmldoc) => j1.AddNode(xmldoc, xmlElem, "Time", timestamp.ToString("o"));
+	public virtual void WriteXml(XmlElement xmlElem, XmlDocument xmldoc) => GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "Time", timestamp.ToString("o"));
 
 	public DateTime Time
 	{

@@ -3,10 +3,9 @@ using System.IO;
 using System.Data;
 using System.Xml;
 using System.Text;
-using Lormetor;
-using CASIUS_Settings;
+using System.Collections;
 
-public class AcousticRecord : et
+public class AcousticRecord : TimedRecord
 {
     private double x;
     private double y;
@@ -36,22 +35,50 @@ public class AcousticRecord : et
         {
             if (!constructed)
             {
-                base.ReleaseHandles(true);
+                base.DisposeCore(true);
             }
         }
     }
-    public override void WriteElement(XmlElement parent, XmlDocument document)
+    /// <summary>
+    /// Reads back what WriteXml writes; an absent or unparsable value reads as 0.
+    /// </summary>
+    public AcousticRecord(XmlElement element, XmlDocument document)
+        : base(element, document)
+    {
+        foreach (XmlElement child in element.ChildNodes)
+        {
+            switch (child.Name)
+            {
+                case "X": double.TryParse(child.InnerText, out x); break;
+                case "Y": double.TryParse(child.InnerText, out y); break;
+                case "Depth": double.TryParse(child.InnerText, out depth); break;
+                case "Quality": double.TryParse(child.InnerText, out quality); break;
+                case "Pitch": double.TryParse(child.InnerText, out pitch); break;
+                case "Roll": double.TryParse(child.InnerText, out roll); break;
+                case "Heading": double.TryParse(child.InnerText, out heading); break;
+                case "SlantRange": double.TryParse(child.InnerText, out slantRange); break;
+            }
+        }
+    }
+    public double X => x;
+    public double Y => y;
+    public double Depth => depth;
+    public double Pitch => pitch;
+    public double Roll => roll;
+    public double Heading => heading;
+    public double SlantRange => slantRange;
+    public override void WriteXml(XmlElement parent, XmlDocument document)
     {
         XmlElement record = document.CreateElement("AcousticRecord");
-        base.WriteElement(record, document);
-        j1.a(document, record, "X", x.ToString("F5"));
-        j1.a(document, record, "Y", y.ToString("F5"));
-        j1.a(document, record, "Depth", depth.ToString("F5"));
-        j1.a(document, record, "Quality", quality.ToString("F5"));
-        j1.a(document, record, "Pitch", pitch.ToString("F3"));
-        j1.a(document, record, "Roll", roll.ToString("F3"));
-        j1.a(document, record, "Heading", heading.ToString("F3"));
-        j1.a(document, record, "SlantRange", slantRange.ToString("F3"));
+        base.WriteXml(record, document);
+        GeneralUtilities.AppendTextElement(document, record, "X", x.ToString("F5"));
+        GeneralUtilities.AppendTextElement(document, record, "Y", y.ToString("F5"));
+        GeneralUtilities.AppendTextElement(document, record, "Depth", depth.ToString("F5"));
+        GeneralUtilities.AppendTextElement(document, record, "Quality", quality.ToString("F5"));
+        GeneralUtilities.AppendTextElement(document, record, "Pitch", pitch.ToString("F3"));
+        GeneralUtilities.AppendTextElement(document, record, "Roll", roll.ToString("F3"));
+        GeneralUtilities.AppendTextElement(document, record, "Heading", heading.ToString("F3"));
+        GeneralUtilities.AppendTextElement(document, record, "SlantRange", slantRange.ToString("F3"));
         parent.AppendChild(record);
     }
     public double _Deleted
@@ -65,7 +92,7 @@ public class AcousticRecord : et
             x = value;
         }
     }
-    protected override void ReleaseHandles(bool disposing)
+    protected override void DisposeCore(bool disposing)
     {
         if (disposing)
         {
@@ -74,55 +101,53 @@ public class AcousticRecord : et
             }
             finally
             {
-                base.ReleaseHandles(true);
+                base.DisposeCore(true);
             }
         }
         else
         {
-            base.ReleaseHandles(false);
+            base.DisposeCore(false);
         }
     }
 }
-public class PositionRecord : by
+public partial class PositionRecord
 {
     public PositionRecord(XmlElement element, XmlDocument document)
         : base(element, document)
     {
+        foreach (XmlElement child in element.ChildNodes)
+        {
+            if (child.Name.Equals("E"))
+            {
+                double.TryParse(child.InnerText, out easting);
+            }
+            else if (child.Name.Equals("N"))
+            {
+                double.TryParse(child.InnerText, out northing);
+            }
+        }
     }
     public PositionRecord(DateTime time, double x, double y)
-        : base(time, x, y)
+        : base(time)
     {
-    }
-    protected override void ReleaseHandles(bool disposing)
-    {
-        if (disposing)
-        {
-            try
-            {
-            }
-            finally
-            {
-                base.ReleaseHandles(true);
-            }
-        }
-        else
-        {
-            base.ReleaseHandles(false);
-        }
+        easting = x;
+        northing = y;
     }
 }
-public class AcousticDataSet : kk
+public class AcousticDataSet : GenericSeries
 {
-    private g acousticRecords;
-    private g positionRecords;
+    private SortedRecordList acousticRecords;
+    private SortedRecordList positionRecords;
+    private ArrayList fixRecords;
     private DateTime headerTime;
     public AcousticDataSet()
     {
         bool constructed = false;
         try
         {
-            acousticRecords = new g();
-            positionRecords = new g();
+            acousticRecords = new SortedRecordList();
+            positionRecords = new SortedRecordList();
+            fixRecords = new ArrayList();
             headerTime = DateTime.MinValue;
             constructed = true;
         }
@@ -130,42 +155,85 @@ public class AcousticDataSet : kk
         {
             if (!constructed)
             {
-                base.a(true);
+                base.DisposeCore(true);
             }
         }
     }
-    public override void WriteElement(XmlElement parent, XmlDocument document)
+    /// <summary>
+    /// Rebuilds a set that WriteXml wrote, records included.
+    /// </summary>
+    public AcousticDataSet(XmlElement element, XmlDocument document)
+        : base(element, document)
+    {
+        acousticRecords = new SortedRecordList();
+        positionRecords = new SortedRecordList();
+        fixRecords = new ArrayList();
+        headerTime = DateTime.MinValue;
+        foreach (XmlElement section in element.ChildNodes)
+        {
+            foreach (XmlNode child in section.ChildNodes)
+            {
+                if (section.Name.Equals("AcousticData"))
+                {
+                    AddAcousticRecord(ReadRecord((XmlElement)child, document));
+                }
+                else if (section.Name.Equals("PositionData"))
+                {
+                    AddPositionRecord(new PositionRecord((XmlElement)child, document));
+                }
+            }
+        }
+    }
+    /// <summary>
+    /// The log format written as the DataSet's Type attribute.
+    /// </summary>
+    protected virtual string TypeName => "V5";
+    protected virtual TimedRecord ReadRecord(XmlElement element, XmlDocument document) => new AcousticRecord(element, document);
+    protected virtual AcousticDataSet NewSegment() => new AcousticDataSet();
+    /// <summary>
+    /// After Update, the acoustic record of each interpolated position, in the same order.
+    /// </summary>
+    public ArrayList FixRecords => fixRecords;
+    /// <summary>
+    /// A set is drawn with the positions that Update interpolates at its acoustic times.
+    /// </summary>
+    public override void Render(SurveySettings settings)
+    {
+        Update(settings);
+    }
+    public override void WriteXml(XmlElement parent, XmlDocument document)
     {
         XmlElement dataSet = document.CreateElement("DataSet");
         XmlAttribute type = document.CreateAttribute("Type");
-        type.InnerText = "V5";
+        type.InnerText = TypeName;
         dataSet.SetAttributeNode(type);
-        base.WriteElement(dataSet, document);
+        base.WriteXml(dataSet, document);
         XmlElement acousticData = document.CreateElement("AcousticData");
-        foreach (AcousticRecord record in acousticRecords)
+        foreach (TimedRecord record in acousticRecords)
         {
-            record.WriteElement(acousticData, document);
+            record.WriteXml(acousticData, document);
         }
         dataSet.AppendChild(acousticData);
         XmlElement positionData = document.CreateElement("PositionData");
         foreach (PositionRecord position in positionRecords)
         {
-            position.WriteElement(positionData, document);
+            position.WriteXml(positionData, document);
         }
         dataSet.AppendChild(positionData);
         parent.AppendChild(dataSet);
     }
-    public override void Interpolate(cc settings)
+    public override void Update(SurveySettings settings)
     {
-        base.o();
+        base.ClearFirstList();
+        fixRecords.Clear();
         TimeSpan maxGap = new TimeSpan(0, 2, 0);
         TimeSpan offset = new TimeSpan(0L);
-        if (!double.IsNaN(settings.aa()))
+        if (!double.IsNaN(settings.DGPSLag))
         {
             // Splits a fractional second count into whole seconds and milliseconds; 12.3456 gives
             // 12 s and 346 ms. The millisecond part comes from rounding the full value, so 1.9996
             // gives 1 s and 0 ms instead of 2 s.
-            offset = new TimeSpan(0, 0, 0, (int)Math.Floor(settings.aa()), (int)Math.Round(settings.aa() * 1000) % 1000);
+            offset = new TimeSpan(0, 0, 0, (int)Math.Floor(settings.DGPSLag), (int)Math.Round(settings.DGPSLag * 1000) % 1000);
         }
         // Both lists are walked in a single forward merge, which assumes acoustic and position
         // records are each in ascending time order. With fewer than two position records the loop
@@ -176,30 +244,31 @@ public class AcousticDataSet : kk
             int positionIndex = 1;
             while (positionIndex < positionRecords.Count)
             {
-                AcousticRecord record = (AcousticRecord)acousticRecords[acousticIndex];
+                TimedRecord record = (TimedRecord)acousticRecords[acousticIndex];
                 PositionRecord previous = (PositionRecord)positionRecords[positionIndex - 1];
                 PositionRecord next = (PositionRecord)positionRecords[positionIndex];
-                DateTime time = record.l() + offset;
+                DateTime time = record.Time + offset;
                 // An acoustic time later than the current pair's later fix moves the position
                 // window forward; otherwise the acoustic record is used up, whether or not a
                 // position is produced for it.
-                if (time <= next.l())
+                if (time <= next.Time)
                 {
                     // Acoustic times before the first fix, or inside a pair of fixes two minutes
                     // or more apart, are skipped with no position instead of being extrapolated
                     // across the gap.
-                    if (time >= previous.l() && next.l() - previous.l() < maxGap)
+                    if (time >= previous.Time && next.Time - previous.Time < maxGap)
                     {
-                        TimeSpan elapsed = time - previous.l();
-                        TimeSpan interval = next.l() - previous.l();
+                        TimeSpan elapsed = time - previous.Time;
+                        TimeSpan interval = next.Time - previous.Time;
                         // This is the linear weight between the two fixes. With fixes at 10:00:00
                         // and 10:00:04 and an acoustic time of 10:00:01, the fraction is 0.25.
                         double fraction = elapsed.TotalSeconds / interval.TotalSeconds;
-                        double interpolatedX = previous.c() + (next.c() - previous.c()) * fraction;
-                        double interpolatedY = previous.b() + (next.b() - previous.b()) * fraction;
-                        base.a(new by(time, interpolatedX, interpolatedY));
-                        base.d.a(interpolatedX);
-                        base.e.a(interpolatedY);
+                        double interpolatedX = previous.Easting + (next.Easting - previous.Easting) * fraction;
+                        double interpolatedY = previous.Northing + (next.Northing - previous.Northing) * fraction;
+                        base.AddPosition(new PositionRecord(time, interpolatedX, interpolatedY));
+                        fixRecords.Add(record);
+                        base.primaryCollection.Add(interpolatedX);
+                        base.secondaryCollection.Add(interpolatedY);
                     }
                     acousticIndex = acousticIndex + 1;
                 }
@@ -216,13 +285,13 @@ public class AcousticDataSet : kk
             }
         }
     }
-    public void AddAcousticRecord(AcousticRecord record)
+    public void AddAcousticRecord(TimedRecord record)
     {
-        acousticRecords.a(record);
+        acousticRecords.InsertSorted(record);
     }
     public void AddPositionRecord(PositionRecord position)
     {
-        positionRecords.a(position);
+        positionRecords.InsertSorted(position);
     }
     /// <summary>
     /// This detaches the leading run of acoustic records, up to the first gap of at least maxGap,
@@ -235,15 +304,15 @@ public class AcousticDataSet : kk
         {
             return false;
         }
-        AcousticRecord previous = (AcousticRecord)acousticRecords[0];
-        AcousticRecord current = null;
+        TimedRecord previous = (TimedRecord)acousticRecords[0];
+        TimedRecord current = null;
         int index = 1;
         bool gapFound = false;
         while (index < acousticRecords.Count)
         {
-            current = (AcousticRecord)acousticRecords[index];
+            current = (TimedRecord)acousticRecords[index];
             // The test is written as not-less-than, so a gap exactly equal to maxGap also splits.
-            if (!(current.l() - previous.l() < maxGap))
+            if (!(current.Time - previous.Time < maxGap))
             {
                 gapFound = true;
                 break;
@@ -255,44 +324,44 @@ public class AcousticDataSet : kk
         {
             return false;
         }
-        AcousticDataSet split = new AcousticDataSet();
+        AcousticDataSet split = NewSegment();
         segment = split;
         split.headerTime = headerTime;
-        segment.l = l;
-        segment.m = m;
+        segment.vesselName = vesselName;
+        segment.units = units;
         // The new segment's range runs from this set's old start to the last record before the
         // gap, and this set now starts at the first record after it. Both bounds have to be read
         // before base.f is changed.
-        segment.f.a(base.f.e());
-        segment.f.b(previous.l());
-        segment.f.a(base.f.b());
-        base.f.a(current.l());
+        segment.fileInfo.StartTime = base.fileInfo.StartTime;
+        segment.fileInfo.EndTime = previous.Time;
+        segment.fileInfo.FileName = base.fileInfo.FileName;
+        base.fileInfo.StartTime = current.Time;
         // The removal always takes index 0, so after index passes the records leave in their
         // original order. The per-record counters move with them, keeping the two sets' totals
         // equal to the old total.
         for (int moved = 0; moved < index; moved++)
         {
-            segment.AddAcousticRecord((AcousticRecord)acousticRecords[0]);
+            segment.AddAcousticRecord((TimedRecord)acousticRecords[0]);
             acousticRecords.RemoveAt(0);
-            segment.f.b(segment.f.f() + 1);
-            base.f.b(base.f.f() - 1);
+            segment.fileInfo.AcousticCount = segment.fileInfo.AcousticCount + 1;
+            base.fileInfo.AcousticCount = base.fileInfo.AcousticCount - 1;
         }
         // Position fixes are shared out at the middle of the gap, so fixes near either side go
         // with the acoustic data closest to them. A fix exactly at the midpoint goes to the
         // earlier segment.
-        TimeSpan halfGap = new TimeSpan((current.l() - previous.l()).Ticks / 2L);
-        DateTime midpoint = previous.l() + halfGap;
+        TimeSpan halfGap = new TimeSpan((current.Time - previous.Time).Ticks / 2L);
+        DateTime midpoint = previous.Time + halfGap;
         while (positionRecords.Count > 0)
         {
             PositionRecord position = (PositionRecord)positionRecords[0];
-            if (position.l() > midpoint)
+            if (position.Time > midpoint)
             {
                 break;
             }
             segment.AddPositionRecord(position);
             positionRecords.RemoveAt(0);
-            segment.f.a(segment.f.c() + 1);
-            base.f.a(base.f.c() - 1);
+            segment.fileInfo.PositionCount = segment.fileInfo.PositionCount + 1;
+            base.fileInfo.PositionCount = base.fileInfo.PositionCount - 1;
         }
         return true;
     }
@@ -308,12 +377,12 @@ public class AcousticDataSet : kk
         }
     }
 }
-public class LogFileReader : a8
+public class LogFileReader : DataSourceBase
 {
     public LogFileReader()
     {
     }
-    public override bool HasRawFields(string line)
+    public override bool TryImport(string line)
     {
         bool hasRawFields = false;
         // The test uses > 0 rather than >= 0, so the marker matches only when it is not at the
@@ -324,7 +393,7 @@ public class LogFileReader : a8
         }
         return hasRawFields;
     }
-    public override bool LoadFile(string fileName, ig settings, gf feedback)
+    public override bool TryExport(string fileName, TransceiverList settings, BeaconList feedback)
     {
         FileStream stream = null;
         StreamReader reader = null;
@@ -336,7 +405,7 @@ public class LogFileReader : a8
         {
             stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             reader = new StreamReader(stream);
-            dataSet.l().a(fileName);
+            dataSet.FileInfo.FileName = fileName;
             string line;
             while ((line = reader.ReadLine()) != null)
             {
@@ -350,11 +419,11 @@ public class LogFileReader : a8
                 // line, because the second character must be a comma.
                 if (line.IndexOf("0,", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    string[] header = j1.b(line);
+                    string[] header = GeneralUtilities.SplitCsvLine(line);
                     if (header.Length >= 7)
                     {
-                        dataSet.b(header[6]);
-                        dataSet.a(header[3]);
+                        dataSet.Units = header[6];
+                        dataSet.VesselName = header[3];
                         DateTime headerTime = default(DateTime);
                         if (TryParseTime(header[2], ref headerTime, ref lastTime))
                         {
@@ -369,7 +438,7 @@ public class LogFileReader : a8
                     // skipped.
                     if (line.IndexOf(",raw_x,raw_y,raw_d,", StringComparison.OrdinalIgnoreCase) <= 0)
                     {
-                        string[] fields = j1.b(line);
+                        string[] fields = GeneralUtilities.SplitCsvLine(line);
                         DateTime time = default(DateTime);
                         // When parsing fails or there are fewer than 17 fields, the line is
                         // dropped. lastTime is passed along so the parser can use the previous
@@ -404,23 +473,23 @@ public class LogFileReader : a8
                             {
                                 AcousticRecord record = new AcousticRecord(time, acousticX, acousticY, depth, quality, pitch, roll, heading, slantRange);
                                 dataSet.AddAcousticRecord(record);
-                                if (time < dataSet.l().e())
+                                if (time < dataSet.FileInfo.StartTime)
                                 {
-                                    dataSet.l().a(time);
+                                    dataSet.FileInfo.StartTime = time;
                                 }
-                                if (time > dataSet.l().d())
+                                if (time > dataSet.FileInfo.EndTime)
                                 {
-                                    dataSet.l().b(time);
+                                    dataSet.FileInfo.EndTime = time;
                                 }
-                                y summary = dataSet.l();
-                                summary.b(summary.f() + 1);
+                                RecordFileInfo summary = dataSet.FileInfo;
+                                summary.AcousticCount = summary.AcousticCount + 1;
                             }
                         }
                     }
                 }
                 else if (line.IndexOf("11,", StringComparison.OrdinalIgnoreCase) == 0 && line.IndexOf(",dgps_north,dgps_height,", StringComparison.OrdinalIgnoreCase) <= 0)
                 {
-                    string[] fields = j1.b(line);
+                    string[] fields = GeneralUtilities.SplitCsvLine(line);
                     DateTime time = default(DateTime);
                     if (fields.Length >= 8 && TryParseTime(fields[2], ref time, ref lastTime))
                     {
@@ -432,8 +501,8 @@ public class LogFileReader : a8
                         {
                             PositionRecord position = new PositionRecord(time, positionX, positionY);
                             dataSet.AddPositionRecord(position);
-                            y summary = dataSet.l();
-                            summary.a(summary.c() + 1);
+                            RecordFileInfo summary = dataSet.FileInfo;
+                            summary.PositionCount = summary.PositionCount + 1;
                         }
                     }
                 }
@@ -448,13 +517,13 @@ public class LogFileReader : a8
                 {
                     break;
                 }
-                base.a.Add(segment);
+                base.entries.Add(segment);
             }
             // The remainder is added only if it still holds acoustic records. This also drops a
             // file with no acoustic data at all, even if it has position fixes.
-            if (dataSet.l().f() > 0)
+            if (dataSet.FileInfo.AcousticCount > 0)
             {
-                base.a.Add(dataSet);
+                base.entries.Add(dataSet);
             }
             loaded = true;
         }
@@ -462,7 +531,7 @@ public class LogFileReader : a8
         {
             StringBuilder message = new StringBuilder();
             message.AppendFormat("Failed to read a line from '{0}' - IO Error", fileName);
-            base.a(message.ToString());
+            base.Label = message.ToString();
         }
         finally
         {
@@ -486,6 +555,6 @@ public class LogFileReader : a8
         string[] formats = new string[2];
         formats[0] = "yyyy/MM/dd HH:mm:ss";
         formats[1] = "dd-MMM-yyyy HH:mm:ss.FFFFF";
-        return j1.a(text, formats, ref time, ref lastTime);
+        return GeneralUtilities.TryParseDateRange(text, formats, ref time, ref lastTime);
     }
 }

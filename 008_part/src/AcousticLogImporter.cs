@@ -6,18 +6,18 @@ using System.Text;
 /// <summary>
 /// Imports acoustic survey logs with acoustic sample and position lines.
 /// </summary>
-public class AcousticLogImporter : ImporterBase {
+public class AcousticLogImporter : DataSourceBase {
 
 	public AcousticLogImporter() : base() { }
 
-	public override bool CanImport( string fileName )
+	public override bool TryImport( string fileName )
 	{
 		bool flag = false;
 		if (fileName.IndexOf(",l,m,Qbsum", StringComparison.OrdinalIgnoreCase) > 0)
 			flag = true;
 		return flag;
 	}
-	public override bool ImportFile(string fileName, ISampleSink guildLookup, IChannelSink targetLkp)
+	public override bool TryExport(string fileName, TransceiverList guildLookup, BeaconList targetLkp)
 	{
 		bool successful = false;
 		string currentLine = null;
@@ -30,7 +30,7 @@ public class AcousticLogImporter : ImporterBase {
 			stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 			reader = new StreamReader(stream);
 
-			surveyLog.Details.Path = fileName;
+			surveyLog.FileInfo.FileName = fileName;
 
 			while ((currentLine = reader.ReadLine()) != null)
 			{
@@ -52,7 +52,7 @@ public class AcousticLogImporter : ImporterBase {
 				}
 				if (currentLine.IndexOf("HEAD", StringComparison.OrdinalIgnoreCase) == 0)
 				{
-					string[] lHeadSteps = LineParser.CustomSplitString(currentLine);
+					string[] lHeadSteps = GeneralUtilities.SplitCsvLine(currentLine);
 
 					/*	HEAD[0], .
 						VERSION[1], 	
@@ -66,8 +66,8 @@ public class AcousticLogImporter : ImporterBase {
 						heave[9], .
 						toss[10] .*/
 
-					surveyLog.EchoSounder = lHeadSteps[6];
-					surveyLog.Vessel = lHeadSteps[3];
+					surveyLog.Units = lHeadSteps[6];
+					surveyLog.VesselName = lHeadSteps[3];
 
 					DateTime dateResult = new DateTime();
 					// The previous header time is passed by reference so that time-only formats
@@ -82,11 +82,11 @@ public class AcousticLogImporter : ImporterBase {
 					// so it is skipped; the same test guards the ACOUSTIC and POSITION branches.
 					if (currentLine.IndexOf(",name,index", StringComparison.OrdinalIgnoreCase) <= 0)
 					{
-						string[] lTPDRSteps = LineParser.CustomSplitString(currentLine);
+						string[] lTPDRSteps = GeneralUtilities.SplitCsvLine(currentLine);
 
 						if ((lTPDRSteps.Length >= 4) && int.TryParse(lTPDRSteps[3], out int index))
 						{
-							targetLkp.UpdateOrAddTarget(index, lTPDRSteps[2]);
+							targetLkp.Set(index, lTPDRSteps[2]);
 						}
 					}
 				}
@@ -94,7 +94,7 @@ public class AcousticLogImporter : ImporterBase {
 				{
 					if (currentLine.IndexOf(",l,m,Qbsum", StringComparison.OrdinalIgnoreCase) <= 0)
 					{
-						string[] lQbHRSteps = LineParser.CustomSplitString(currentLine);
+						string[] lQbHRSteps = GeneralUtilities.SplitCsvLine(currentLine);
 
 						DateTime timestamp = new DateTime();
 						if (lQbHRSteps.Length >= 14 && TryParseDates(lQbHRSteps[6], ref timestamp, ref headerTime))
@@ -104,7 +104,7 @@ public class AcousticLogImporter : ImporterBase {
 							// Strips the first and last character of field 4 before splitting it
 							// into three integers, e.g. "(1,2,3)" gives "1,2,3".
 							numbersPart = numbersPart.Substring(1, numbersPart.Length - 2);
-							string[] twoSplits = LineParser.CustomSplitString(numbersPart);
+							string[] twoSplits = GeneralUtilities.SplitCsvLine(numbersPart);
 							int algo = int.MinValue;
 							int bumFactor = int.MinValue;
 							int threshold = int.MinValue;
@@ -141,21 +141,21 @@ public class AcousticLogImporter : ImporterBase {
 							// reporting an error.
 							if (OK)
 							{
-								guildLookup.AddOrUpdatePulse( algo, null );
-								targetLkp.UpdateOrAddTarget( bumFactor, null );
-								guildLookup.AddOrUpdatePulse( threshold, null );
+								guildLookup.Set( algo, null );
+								targetLkp.Set( bumFactor, null );
+								guildLookup.Set( threshold, null );
 
-								AcousticRecord lQbHRData = new AcousticRecord(timestamp, easting, northing, depth,
+								SurveyAcousticRecord lQbHRData = new SurveyAcousticRecord(timestamp, easting, northing, depth,
 									hrHigh, hrLow, bsum, ns, algo, bumFactor, threshold);
 
-								surveyLog.AddQbHRData(lQbHRData);
+								surveyLog.AddAcousticRecord(lQbHRData);
 								// Start and End are widened with every stored sample, so
 								// out-of-order timestamps still give the full span.
-								if (timestamp < surveyLog.Details.Start)
-									surveyLog.Details.Start = timestamp;
-								if (timestamp > surveyLog.Details.End)
-									surveyLog.Details.End = timestamp;
-								surveyLog.Details.SampleCount += 1;
+								if (timestamp < surveyLog.FileInfo.StartTime)
+									surveyLog.FileInfo.StartTime = timestamp;
+								if (timestamp > surveyLog.FileInfo.EndTime)
+									surveyLog.FileInfo.EndTime = timestamp;
+								surveyLog.FileInfo.AcousticCount += 1;
 							}
 						}
 					}
@@ -164,7 +164,7 @@ public class AcousticLogImporter : ImporterBase {
 				{
 					if (currentLine.IndexOf(",East,North", StringComparison.OrdinalIgnoreCase) <= 0)
 					{
-						string[] lPositionSteps = LineParser.CustomSplitString(currentLine);
+						string[] lPositionSteps = GeneralUtilities.SplitCsvLine(currentLine);
 
 						DateTime timestamp = new DateTime();
 						if (lPositionSteps.Length >= 11 && TryParseDates(lPositionSteps[5], ref timestamp, ref headerTime))
@@ -176,9 +176,9 @@ public class AcousticLogImporter : ImporterBase {
 							OK &= double.TryParse(lPositionSteps[10], out double easting);
 							if (OK)
 							{
-								PositionFix positionData = new PositionFix(timestamp, northing, easting);
-								surveyLog.AddPositionData(positionData);
-								surveyLog.Details.PositionCount++;
+								PositionRecord positionData = new PositionRecord(timestamp, easting, northing);
+								surveyLog.AddPositionRecord(positionData);
+								surveyLog.FileInfo.PositionCount++;
 							}
 						}
 
@@ -186,17 +186,17 @@ public class AcousticLogImporter : ImporterBase {
 
 				}
 			}
-			SurveyLog splinterData = null;
+			AcousticDataSet splinterData = null;
 			// Each call removes one block that is separated by a gap of three minutes or more and
 			// returns it, until none is left.
-			while (surveyLog.PickOutSubset(ref splinterData, new TimeSpan(0, 3, 0)))
+			while (surveyLog.SplitSegment(ref splinterData, new TimeSpan(0, 3, 0)))
 			{
-				surveyList.Add(splinterData);
+				entries.Add(splinterData);
 			}
 			// The remainder is added only if it still holds acoustic samples, so a file with only
 			// positions gives no survey.
-			if (surveyLog.Details.SampleCount > 0)
-				surveyList.Add(surveyLog);
+			if (surveyLog.FileInfo.AcousticCount > 0)
+				entries.Add(surveyLog);
 
 			successful = true;
 		}
@@ -204,7 +204,7 @@ public class AcousticLogImporter : ImporterBase {
 		{
 			StringBuilder errorMessage = new StringBuilder();
 			errorMessage.AppendFormat("Failed to read a line from '{0}' - IO Error", fileName);
-			appendError(errorMessage.ToString());
+			Label = errorMessage.ToString();
 		}
 		finally
 		{
@@ -221,6 +221,6 @@ public class AcousticLogImporter : ImporterBase {
 	private static bool TryParseDates( string currentline, ref DateTime result, ref DateTime previousTime )
 	{
 		string[] formats = { "yyyy/M/d HH:mm:ss.FFFFF", "yyyy/MM/dd HH:mm:ss.FFFFF", "HH:m:s.FFFFF", "HH:mm:ss.FFFFF"};
-		return LineParser.TryParseDates( currentline, formats, ref result, ref previousTime );
+		return GeneralUtilities.TryParseDateRange( currentline, formats, ref result, ref previousTime );
 	}
 }
