@@ -81,10 +81,22 @@ public class RecordFileInfo : IDisposable
 		set => startTime = value;
 	}
 
+	public DateTime EndTime
+	{
+		get => endTime;
+		set => endTime = value;
+	}
+
 	public int AcousticCount
 	{
 		get => acousticCount;
 		set => acousticCount = value;
+	}
+
+	public int PositionCount
+	{
+		get => positionCount;
+		set => positionCount = value;
 	}
 
 	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)

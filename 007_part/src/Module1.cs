@@ -4,6 +4,7 @@ using System.Data;
 using System.Xml;
 using System.Text;
 using System.Collections;
+using System.Runtime.InteropServices;
 
 public class AcousticRecord : TimedRecord
 {
@@ -556,5 +557,41 @@ public class LogFileReader : DataSourceBase
         formats[0] = "yyyy/MM/dd HH:mm:ss";
         formats[1] = "dd-MMM-yyyy HH:mm:ss.FFFFF";
         return GeneralUtilities.TryParseDateRange(text, formats, ref time, ref lastTime);
+    }
+}
+/// <summary>
+/// The unmanaged block that MainForm holds for its lifetime.
+/// </summary>
+public unsafe struct NativeBuffer
+{
+    public fixed byte Data[224];
+}
+
+/// <summary>
+/// Allocation, set-up and release of unmanaged blocks.
+/// </summary>
+public static unsafe class Module1
+{
+    public static void* Allocate(uint size)
+    {
+        return (void*)Marshal.AllocHGlobal((int)size);
+    }
+
+    /// <summary>
+    /// Clears the block and hands it back.
+    /// </summary>
+    public static NativeBuffer* Initialize(NativeBuffer* buffer)
+    {
+        byte* bytes = (byte*)buffer;
+        for (int i = 0; i < sizeof(NativeBuffer); i++)
+        {
+            bytes[i] = 0;
+        }
+        return buffer;
+    }
+
+    public static void Release(void* block)
+    {
+        Marshal.FreeHGlobal((IntPtr)block);
     }
 }
