@@ -191,6 +191,26 @@ internal class ModelState : IDisposable
 			return data[rows, cols];
 		}
 	}
+	/// <summary>
+	/// Number of data rows (one per fix) under the six header rows.
+	/// </summary>
+	public int RowCount {
+		get { return rowCount; }
+	}
+	/// <summary>
+	/// Column 25 over every row, header included. The box-in keeps the misclosure of each row
+	/// here: estimate less current value in the a-priori rows, observed less computed slant range
+	/// in the fix rows.
+	/// </summary>
+	public DoubleVector Misclosures {
+		get { return data.Slice( 0, 25, rowCount + 6, 1, 0 ); }
+	}
+	/// <summary>
+	/// Column 26 over every row, header included: the weight of each row.
+	/// </summary>
+	public DoubleVector Weights {
+		get { return data.Slice( 0, 26, rowCount + 6, 1, 0 ); }
+	}
 	#endregion
 
 	#region Methods
@@ -318,6 +338,33 @@ internal class SeriesModel : IDisposable
 				data[0, 33] = 0d;
 		}
 	}
+	/// <summary>
+	/// The weight that Constrained wrote into header cell [0, 33]: 1e9 while the heading is held,
+	/// 0 while it is free.
+	/// </summary>
+	public double HeadingWeight {
+		get { return data[0, 33]; }
+	}
+	/// <summary>
+	/// The 3x3 rotation kept row by row in header row 0, columns 17 to 25 (the identity the
+	/// constructor writes). Get returns a copy; set copies the nine values in.
+	/// </summary>
+	public DoubleMatrix Rotation {
+		get
+		{
+			DoubleMatrix rotation = new DoubleMatrix( 3, 3 );
+			for( int i = 0; i < 3; i++ )
+				for( int j = 0; j < 3; j++ )
+					rotation[i, j] = data[0, 17 + 3 * i + j];
+			return rotation;
+		}
+		set
+		{
+			for( int i = 0; i < 3; i++ )
+				for( int j = 0; j < 3; j++ )
+					data[0, 17 + 3 * i + j] = value[i, j];
+		}
+	}
 	#endregion
 
 	#region Methods
@@ -351,6 +398,7 @@ public class ModelContainer
 	private SeriesModel seriesModel;
 	private ResultContainer results;
 	private int count;
+	private ResultContainer accuracies;
 	#endregion
 
 	#region Constructors
@@ -368,6 +416,26 @@ public class ModelContainer
 	public ResultContainer Results {
 		get { return results; }
 	}
+	/// <summary>
+	/// The one-sigma accuracies of the values in Results, field for field.
+	/// </summary>
+	public ResultContainer Accuracies {
+		get { return accuracies; }
+	}
+	/// <summary>
+	/// The box-in least-squares rows of the last run.
+	/// </summary>
+	internal ModelState BoxInModel {
+		get { return modelState; }
+		set { modelState = value; }
+	}
+	/// <summary>
+	/// The attitude model of the last run.
+	/// </summary>
+	internal SeriesModel AttitudeModel {
+		get { return seriesModel; }
+		set { seriesModel = value; }
+	}
 	#endregion
 
 	#region Methods
@@ -378,6 +446,16 @@ public class ModelContainer
 	public bool HasDataSeries()
 	{
 		return seriesModel != null;
+	}
+	/// <summary>
+	/// Starts empty Results and Accuracies (every value NaN) and drops the models of a former run.
+	/// </summary>
+	public void ClearResults()
+	{
+		results = new ResultContainer();
+		accuracies = new ResultContainer();
+		modelState = null;
+		seriesModel = null;
 	}
 	#endregion
 }

@@ -21,6 +21,10 @@ public class SensorRecord : TimedRecord
 
 	private double eighthValue;
 
+	public SensorRecord(System.DateTime time) : base(time)
+	{
+	}
+
 	public double Reading
 	{
 		get => this.reading;
