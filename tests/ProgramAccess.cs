@@ -5,6 +5,9 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
+// Windows Forms under Mono wants one thread at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Reaches MainForm's private steps as its menu handlers do, and writes the logs the tests load.
 /// </summary>
