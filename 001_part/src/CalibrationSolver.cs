@@ -805,17 +805,7 @@ public class CalibrationSolver
 			FillBoxInRows(model, boxInFixes, solution, estimate, priorWeight, gated);
 			double[] correction = BoxInNormalEquations(model).Solve();
 			boxInIterations++;
-			bool negligible = true;
-			for (int k = 0; k < BoxInUnknowns; k++)
-			{
-				if (!IsFinite(correction[k]))
-				{
-					throw new ModuleException("The box-in failed: the fixes give no finite solution. Check the data and the Settings Tab");
-				}
-				solution[k] += correction[k];
-				negligible &= Math.Abs(correction[k]) < BoxInTolerance;
-			}
-			if (negligible)
+			if (ApplyCorrection(solution, correction, BoxInTolerance, "The box-in failed: the fixes give no finite solution. Check the data and the Settings Tab"))
 			{
 				break;
 			}
@@ -1031,17 +1021,7 @@ public class CalibrationSolver
 			}
 			double[] correction = AttitudeNormalEquations(model, attitudeFixes, angles, knownHeading).Solve();
 			attitudeIterations++;
-			bool negligible = true;
-			for (int k = 0; k < AttitudeUnknowns; k++)
-			{
-				if (!IsFinite(correction[k]))
-				{
-					throw new ModuleException("The attitude calibration failed: the fixes give no finite solution");
-				}
-				angles[k] += correction[k];
-				negligible &= Math.Abs(correction[k]) < AttitudeTolerance;
-			}
-			if (negligible)
+			if (ApplyCorrection(angles, correction, AttitudeTolerance, "The attitude calibration failed: the fixes give no finite solution"))
 			{
 				break;
 			}
@@ -1232,6 +1212,25 @@ public class CalibrationSolver
 	private static bool IsFinite(double value)
 	{
 		return !double.IsNaN(value) && !double.IsInfinity(value);
+	}
+
+	/// <summary>
+	/// Adds one Gauss-Newton correction to the unknowns; true when every step was below the
+	/// tolerance. A step that is not finite throws the failure message.
+	/// </summary>
+	private static bool ApplyCorrection(double[] unknowns, double[] correction, double tolerance, string failure)
+	{
+		bool negligible = true;
+		for (int k = 0; k < unknowns.Length; k++)
+		{
+			if (!IsFinite(correction[k]))
+			{
+				throw new ModuleException(failure);
+			}
+			unknowns[k] += correction[k];
+			negligible &= Math.Abs(correction[k]) < tolerance;
+		}
+		return negligible;
 	}
 
 	private static void CheckPositive(double value, string message)
