@@ -86,12 +86,6 @@ namespace CenterSpace.NMath.Core
       get { return rows_; }
     }
 
-    /// <summary>The number of columns.</summary>
-    public int Cols
-    {
-      get { return cols_; }
-    }
-
     /// <summary>
     /// Gets or sets element (row, col).
     /// </summary>
@@ -140,16 +134,6 @@ namespace CenterSpace.NMath.Core
       if ( i < 0 || i >= rows_ )
         throw new IndexOutOfRangeException( String.Format( "Row {0} is outside a matrix of {1} rows.", i, rows_ ) );
       return new DoubleVector( data_, offset_ + i * rowStride_, cols_, colStride_ );
-    }
-
-    /// <summary>
-    /// A vector view of column j.
-    /// </summary>
-    public DoubleVector Col( int j )
-    {
-      if ( j < 0 || j >= cols_ )
-        throw new IndexOutOfRangeException( String.Format( "Column {0} is outside a matrix of {1} columns.", j, cols_ ) );
-      return new DoubleVector( data_, offset_ + j * colStride_, rows_, rowStride_ );
     }
 
     /// <summary>
