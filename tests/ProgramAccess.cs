@@ -26,9 +26,10 @@ static class ProgramAccess
     }
 
     /// <summary>
-    /// Runs the action and answers the text of the first message box it shows, closing it.
+    /// Runs the action and answers the text of the first message box it shows, closing it, or
+    /// answering it with the given button.
     /// </summary>
-    public static string Message(Action action)
+    public static string Message(Action action, DialogResult answer = DialogResult.None)
     {
         string text = null;
         var timer = new Timer { Interval = 50 };
@@ -40,7 +41,14 @@ static class ProgramAccess
                 if (field != null && text == null)
                 {
                     text = (string)field.GetValue(form);
-                    form.Close();
+                    if (answer == DialogResult.None)
+                    {
+                        form.Close();
+                    }
+                    else
+                    {
+                        form.DialogResult = answer;
+                    }
                 }
             }
         };
@@ -48,6 +56,33 @@ static class ProgramAccess
         action();
         timer.Stop();
         return text;
+    }
+
+    /// <summary>
+    /// Runs the action and answers the first file dialog it shows by typing the path as the file
+    /// name and pressing Save.
+    /// </summary>
+    public static void SaveAs(Action action, string path)
+    {
+        bool answered = false;
+        var timer = new Timer { Interval = 50 };
+        timer.Tick += (sender, e) =>
+        {
+            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                var fileName = form.Controls.OfType<ComboBox>().FirstOrDefault(box => box.DropDownStyle == ComboBoxStyle.DropDown && box.GetType() == typeof(ComboBox));
+                var save = form.Controls.OfType<Button>().FirstOrDefault(button => button.Text == "Save");
+                if (!answered && fileName != null && save != null)
+                {
+                    answered = true;
+                    fileName.Text = path;
+                    save.PerformClick();
+                }
+            }
+        };
+        timer.Start();
+        action();
+        timer.Stop();
     }
 
     public static string TempFolder()
