@@ -26,10 +26,10 @@ static class ProgramAccess
     }
 
     /// <summary>
-    /// Runs the action and answers the text of the first message box it shows, closing it, or
-    /// answering it with the given button.
+    /// Runs the action and answers the text of the first message box it shows, closing it with the
+    /// given button.
     /// </summary>
-    public static string Message(Action action, DialogResult answer = DialogResult.None)
+    public static string Message(Action action, DialogResult answer = DialogResult.Cancel)
     {
         string text = null;
         var timer = new Timer { Interval = 50 };
@@ -41,14 +41,7 @@ static class ProgramAccess
                 if (field != null && text == null)
                 {
                     text = (string)field.GetValue(form);
-                    if (answer == DialogResult.None)
-                    {
-                        form.Close();
-                    }
-                    else
-                    {
-                        form.DialogResult = answer;
-                    }
+                    form.DialogResult = answer;
                 }
             }
         };
