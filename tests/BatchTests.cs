@@ -28,7 +28,9 @@ public class BatchTests
         using (MainForm form = StartOn(folder))
         {
             Assert.True(Field<Form>(form, "resultsForm").Visible);
-            form.SaveResultsAndExit();
+            Assert.True(Field<ToolStripMenuItem>(form, "dataMenu").Enabled);
+            Assert.True(Field<ToolStripMenuItem>(form, "exportResultsMenu").Enabled);
+            InCommaCulture(form.SaveResultsAndExit);
         }
 
         string[] results = Directory.GetFiles(folder, "*.crs");
@@ -67,7 +69,9 @@ public class BatchTests
             {
                 row.Checked = false;
             }
-            Assert.Equal("No Data to process", Message(() => Call(form, "ProcessData")));
+            bool processed = true;
+            Assert.Equal("No Data to process", Message(() => processed = (bool)Call(form, "ProcessData")));
+            Assert.False(processed);
         }
     }
 }

@@ -85,7 +85,7 @@ public class DataTabTests
             Call(form, "ProcessData");
             var solver = Field<CalibrationSolver>(form, "solver");
             string path = Path.Combine(TempFolder(), "after.csv");
-            SaveAs(() => Field<ToolStripMenuItem>(form, "exportAfterCsvMenu").PerformClick(), path);
+            InCommaCulture(() => SaveAs(() => Field<ToolStripMenuItem>(form, "exportAfterCsvMenu").PerformClick(), path));
 
             string[] lines = File.ReadAllLines(path);
             Assert.Equal(solver.AfterPositionCount, lines.Length);

@@ -23,6 +23,7 @@ public class LibraryTests
         double x = 1.7;
         Assert.Equal(p.Evaluate(x) + q.Evaluate(x), (p + q).Evaluate(x), 9);
         Assert.Equal(p.Evaluate(x) - q.Evaluate(x), (p - q).Evaluate(x), 9);
+        Assert.Equal(2.0 - p.Evaluate(x), (2.0 - p).Evaluate(x), 9);
         Assert.Equal(p.Evaluate(x) * q.Evaluate(x), (p * q).Evaluate(x), 9);
         Assert.Equal(p.Evaluate(x) / 2.0, (p / 2.0).Evaluate(x), 9);
         Assert.Equal(3, (p * q).Degree);
@@ -57,6 +58,8 @@ public class LibraryTests
             double[] first = { generator.NextDouble(), generator.NextDouble(), generator.NextDouble() };
             generator.Reset(11);
             Assert.Equal(first, new[] { generator.NextDouble(), generator.NextDouble(), generator.NextDouble() });
+            var copy = (RandomNumberGenerator)generator.Clone();
+            Assert.Equal(new[] { generator.NextDouble(), generator.NextDouble() }, new[] { copy.NextDouble(), copy.NextDouble() });
         }
     }
 
@@ -85,6 +88,11 @@ public class LibraryTests
             double inc = 0, azi = 0, grade = 0;
             GeneralUtilities.ExtractEulerAngles(matrix, right, ref inc, ref azi, ref grade);
             Assert.Equal(new[] { -4.0, 3.0, -30.0 }, new[] { inc, azi, grade }.Select(v => Math.Round(v, 9)));
+
+            // With no tilt only the declination turn is left.
+            GeneralUtilities.RotateMatrix(0.0, 0.0, 30.0, right, matrix);
+            GeneralUtilities.ExtractEulerAngles(matrix, right, ref inc, ref azi, ref grade);
+            Assert.Equal(-30.0, grade, 9);
         }
     }
 }

@@ -77,6 +77,10 @@ public class LogAndSettingsTests
         }
         v5.AppendLine("11,a," + Start.ToString("yyyy/MM/dd HH:mm:ss") + ",x,x,x,990,1990");
 
+        // A V6 header too short to name the vessel is skipped, and the log still loads.
+        string shortHeader = V6Log(10, Start).ToString().Replace(",Vessel B,x,ES,Echo,5,0,0,0", "");
+        Assert.True(new AcousticLogImporter().TryExport(Write(folder, "short.csv", new StringBuilder(shortHeader)), new TransceiverList(), new BeaconList()));
+
         using (var form = new MainForm(null))
         {
             Call(form, "AddDataFile", Write(folder, "log5.csv", v5));
@@ -94,7 +98,7 @@ public class LogAndSettingsTests
             string cas = Path.Combine(folder, "state.cas");
             var document = new XmlDocument();
             XmlElement root = document.CreateElement("CASIUSData");
-            Call(form, "WriteCasiusData", root, document);
+            InCommaCulture(() => Call(form, "WriteCasiusData", root, document));
             document.AppendChild(root);
             using (var output = new GZipOutputStream(File.Create(cas)))
             {
@@ -120,6 +124,7 @@ public class LogAndSettingsTests
                 }
                 Assert.IsType<SurveyLog>(again[1].Tag);
                 Assert.Equal(10, ((SurveyLog)again[1].Tag).FixRecords.Count);
+                Assert.Equal(1000, ((PositionRecord)((SurveyLog)again[1].Tag).GetFirstList()[0]).Easting);
                 var settings = Field<SurveySettings>(loaded, "settings");
                 Assert.Equal(107, settings.BeaconEastings);
                 Assert.Equal(3, settings.BeaconIndex);
@@ -140,10 +145,13 @@ public class LogAndSettingsTests
         }
         foreach (int second in new[] { 0, 10, 290, 310 })
         {
-            log.AppendLine("11,a," + Start.AddSeconds(second).ToString("yyyy/MM/dd HH:mm:ss") + ",x,x,x," + (1000 + second) + "," + (2000 + 2 * second));
+            log.AppendLine("11,a," + Start.AddSeconds(second).ToString("yyyy/MM/dd HH:mm:ss") + ",x,x,x," + (1000 + second) + "," + (2000 + 2 * second) + ".5");
         }
         var reader = new LogFileReader();
-        Assert.True(reader.TryExport(Write(TempFolder(), "log.csv", log), new TransceiverList(), new BeaconList()));
+        string path = Write(TempFolder(), "log.csv", log);
+        bool read = false;
+        InCommaCulture(() => read = reader.TryExport(path, new TransceiverList(), new BeaconList()));
+        Assert.True(read);
 
         Assert.Equal(2, reader.GetEntryCount());
         var first = (AcousticDataSet)reader.GetEntry(0);
@@ -158,7 +166,7 @@ public class LogAndSettingsTests
         Assert.Equal(3, first.GetFirstList().Count);
         Assert.Equal(Start.AddSeconds(1.5), position.Time);
         Assert.Equal(1001.5, position.Easting, 6);
-        Assert.Equal(2003, position.Northing, 6);
+        Assert.Equal(2003.5, position.Northing, 6);
     }
 
     [Fact]

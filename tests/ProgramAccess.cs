@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -76,6 +77,23 @@ static class ProgramAccess
         timer.Start();
         action();
         timer.Stop();
+    }
+
+    /// <summary>
+    /// Runs the action under a culture that writes a comma as the decimal separator.
+    /// </summary>
+    public static void InCommaCulture(Action action)
+    {
+        CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            action();
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
     }
 
     public static string TempFolder()

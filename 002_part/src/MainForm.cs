@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
@@ -1185,6 +1186,13 @@ public partial class MainForm : Form
             throw new Exception("Missing Resources");
         }
 
+        // These menu states are set before any folder processing, which enables what it
+        // produces.
+        viewResultsMenu.Enabled = false;
+        savePdfReportMenu.Enabled = false;
+        dataMenu.Enabled = false;
+        clearAllDataMenu.Enabled = false;
+
         // Without a data folder the form starts interactively behind a splash window. With one,
         // the folder is processed straight away.
         if (dataPath == null)
@@ -1203,13 +1211,6 @@ public partial class MainForm : Form
         {
             ProcessDataFolder();
         }
-
-        // These menu states are set after any folder processing has finished and override what
-        // that processing enabled.
-        viewResultsMenu.Enabled = false;
-        savePdfReportMenu.Enabled = false;
-        dataMenu.Enabled = false;
-        clearAllDataMenu.Enabled = false;
     }
 
     private void ProcessDataFolder()
@@ -2050,11 +2051,11 @@ public partial class MainForm : Form
         {
             dataSets.Clear();
             MessageBox.Show(ex.Message);
+            return false;
         }
 
-        // This returns true whenever the settings were valid, including when processing raised an
-        // error.
-        return true;
+        // This returns true only when the solver has results to show and export.
+        return solver.HasResults;
     }
 
     private void headingCorrectionKnownCheckBox_CheckedChanged(object sender, System.EventArgs e)
@@ -2241,25 +2242,25 @@ public partial class MainForm : Form
             // before export changes the name that is looked up.
             XmlText beaconNameText = document.CreateTextNode(beacons.GetName(solver.Settings.BeaconIndex));
             double eastingValue = solver.BoxIn.BeaconEasting;
-            XmlText eastingText = document.CreateTextNode(eastingValue.ToString("F2"));
+            XmlText eastingText = document.CreateTextNode(eastingValue.ToString("F2", CultureInfo.InvariantCulture));
             double northingValue = solver.BoxIn.BeaconNorthing;
-            XmlText northingText = document.CreateTextNode(northingValue.ToString("F2"));
+            XmlText northingText = document.CreateTextNode(northingValue.ToString("F2", CultureInfo.InvariantCulture));
             double depthValue = solver.BoxIn.BeaconDepth;
-            XmlText depthText = document.CreateTextNode(depthValue.ToString("F2"));
+            XmlText depthText = document.CreateTextNode(depthValue.ToString("F2", CultureInfo.InvariantCulture));
             double soundVelocityValue = solver.BoxIn.SoundVelocity;
-            XmlText soundVelocityText = document.CreateTextNode(soundVelocityValue.ToString("F2"));
+            XmlText soundVelocityText = document.CreateTextNode(soundVelocityValue.ToString("F2", CultureInfo.InvariantCulture));
             int transceiverIndexValue = solver.Settings.TransceiverIndex;
             XmlText transceiverIndexText = document.CreateTextNode(transceiverIndexValue.ToString("D"));
             double starboardOffsetValue = solver.TransceiverStarboardOffset;
-            XmlText starboardOffsetText = document.CreateTextNode(starboardOffsetValue.ToString("F3"));
+            XmlText starboardOffsetText = document.CreateTextNode(starboardOffsetValue.ToString("F3", CultureInfo.InvariantCulture));
             double forwardOffsetValue = solver.TransceiverForwardOffset;
-            XmlText forwardOffsetText = document.CreateTextNode(forwardOffsetValue.ToString("F3"));
+            XmlText forwardOffsetText = document.CreateTextNode(forwardOffsetValue.ToString("F3", CultureInfo.InvariantCulture));
             double pitchValue = solver.Attitude.Pitch;
-            XmlText pitchText = document.CreateTextNode(pitchValue.ToString("F3"));
+            XmlText pitchText = document.CreateTextNode(pitchValue.ToString("F3", CultureInfo.InvariantCulture));
             double rollValue = solver.Attitude.Roll;
-            XmlText rollText = document.CreateTextNode(rollValue.ToString("F3"));
+            XmlText rollText = document.CreateTextNode(rollValue.ToString("F3", CultureInfo.InvariantCulture));
             double headingValue = solver.Attitude.Heading;
-            XmlText headingText = document.CreateTextNode(headingValue.ToString("F3"));
+            XmlText headingText = document.CreateTextNode(headingValue.ToString("F3", CultureInfo.InvariantCulture));
             calibration.AppendChild(beaconElement);
             beaconElement.AppendChild(beaconIndex);
             beaconElement.AppendChild(beaconName);
@@ -3089,6 +3090,7 @@ public partial class MainForm : Form
 
     private void loadCasiusFileMenu_Click(object sender, System.EventArgs e)
     {
+        FileStream stream = null;
         try
         {
             OpenFileDialog dialog = new OpenFileDialog();
@@ -3106,7 +3108,6 @@ public partial class MainForm : Form
                 int index;
                 XmlDocument document;
                 XmlElement root;
-                FileStream stream;
                 string fileName;
                 string[] fileNames = dialog.FileNames;
                 index = 0;
@@ -3138,6 +3139,13 @@ public partial class MainForm : Form
         catch (Exception)
         {
             MessageBox.Show("Failed to Load CASIUS File");
+        }
+        finally
+        {
+            if (stream != null)
+            {
+                stream.Close();
+            }
         }
     }
 
@@ -3359,7 +3367,7 @@ public partial class MainForm : Form
                         {
                             double x = positions[row, 0];
                             double y = positions[row, 1];
-                            writer.WriteLine(x.ToString("F4") + "," + y.ToString("F4"));
+                            writer.WriteLine(x.ToString("F4", CultureInfo.InvariantCulture) + "," + y.ToString("F4", CultureInfo.InvariantCulture));
                             row = row + 1;
                         } while (row < rowCount);
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -84,69 +85,68 @@ public class SurveySettings
         int j = m_beacon;
         GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconIndex", j.ToString());
         double d31 = m_turnAroundTime;
-        // "F3" uses the current culture's decimal separator, so the text depends on the machine
-        // that saved it.
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TurnAroundTime", d31.ToString("F3"));
+        // "F3" with the invariant culture writes a point as the decimal separator on every machine.
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TurnAroundTime", d31.ToString("F3", CultureInfo.InvariantCulture));
         double d32 = m_beaconEastings;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconEastings", d32.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconEastings", d32.ToString("F3", CultureInfo.InvariantCulture));
         double d33 = m_beaconNorthings;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconNorthings", d33.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconNorthings", d33.ToString("F3", CultureInfo.InvariantCulture));
         double d34 = m_beaconDepth;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepth", d34.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepth", d34.ToString("F3", CultureInfo.InvariantCulture));
         double d35 = m_soundVelocityCollect;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityDuringCollection", d35.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityDuringCollection", d35.ToString("F3", CultureInfo.InvariantCulture));
         double d36 = m_soundVelocityEstimate;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityEstimate", d36.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityEstimate", d36.ToString("F3", CultureInfo.InvariantCulture));
         double d43 = m_transceiverStarboard;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverStarboardOffset", d43.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverStarboardOffset", d43.ToString("F3", CultureInfo.InvariantCulture));
         double d44 = m_transceiverForward;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverForwardOffset", d44.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverForwardOffset", d44.ToString("F3", CultureInfo.InvariantCulture));
         double d45 = m_transceiverDepthOffset;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthOffset", d45.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthOffset", d45.ToString("F3", CultureInfo.InvariantCulture));
         double d46 = m_transceiverDepth;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepth", d46.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepth", d46.ToString("F3", CultureInfo.InvariantCulture));
         double d47 = m_antennaStarboard;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaStarboardOffset", d47.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaStarboardOffset", d47.ToString("F3", CultureInfo.InvariantCulture));
         double d48 = m_antennaForward;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaForwardOffset", d48.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaForwardOffset", d48.ToString("F3", CultureInfo.InvariantCulture));
         double d49 = m_antennaHeight;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaHeightOffset", d49.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AntennaHeightOffset", d49.ToString("F3", CultureInfo.InvariantCulture));
         double d50 = m_dGPSLag;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSLag", d50.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSLag", d50.ToString("F3", CultureInfo.InvariantCulture));
         double d51 = m_rangeError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeError", d51.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeError", d51.ToString("F3", CultureInfo.InvariantCulture));
         double d52 = m_rangeGateError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeGateError", d52.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "RangeGateError", d52.ToString("F3", CultureInfo.InvariantCulture));
         double d53 = m_dGPSError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSError", d53.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DGPSError", d53.ToString("F3", CultureInfo.InvariantCulture));
         double d54 = m_beaconPositionError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconPositionError", d54.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconPositionError", d54.ToString("F3", CultureInfo.InvariantCulture));
         double d55 = m_beaconDepthError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepthError", d55.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BeaconDepthError", d55.ToString("F3", CultureInfo.InvariantCulture));
         double d56 = m_soundVelocityError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityError", d56.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "SoundVelocityError", d56.ToString("F3", CultureInfo.InvariantCulture));
         double d57 = m_transceiverDepthError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthError", d57.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverDepthError", d57.ToString("F3", CultureInfo.InvariantCulture));
         double d58 = m_transceiverOffsetError;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverOffsetError", d58.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverOffsetError", d58.ToString("F3", CultureInfo.InvariantCulture));
         double d59 = m_boresightAngleLimit;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BoresightAngleLimit", d59.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "BoresightAngleLimit", d59.ToString("F3", CultureInfo.InvariantCulture));
         double d60 = m_depthDifferenceLimit;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DepthDifferenceLimit", d60.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "DepthDifferenceLimit", d60.ToString("F3", CultureInfo.InvariantCulture));
         double d61 = m_angleGate;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AngleGate", d61.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "AngleGate", d61.ToString("F3", CultureInfo.InvariantCulture));
         // The value is written only while the flag is set. ReadXml relies on the element's absence
         // to clear the flag.
         if (m_knownHeadingCorrection) {
             double d64 = m_knownHeadingCorrectionVal;
-            GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "KnownHeadingCorrection", d64.ToString("F3"));
+            GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "KnownHeadingCorrection", d64.ToString("F3", CultureInfo.InvariantCulture));
         }
         double d65 = m_transceiverPitchCorrection;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipPitchCorrection", d65.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipPitchCorrection", d65.ToString("F3", CultureInfo.InvariantCulture));
         double d66 = m_transceiverRollCorrection;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipRollCorrection", d66.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipRollCorrection", d66.ToString("F3", CultureInfo.InvariantCulture));
         double d67 = m_transceiverHeadingCorrection;
-        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipHeadingCorrection", d67.ToString("F3"));
+        GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "TransceiverToShipHeadingCorrection", d67.ToString("F3", CultureInfo.InvariantCulture));
         // The string fields are written as given, so any text entered by the user ends up in the
         // file.
         GeneralUtilities.AppendTextElement(xmldocument, xmlelement, "Comment", comments);
@@ -253,126 +253,125 @@ public class SurveySettings
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TurnAroundTime")) {
-                    // Parsing uses the current culture, just as the "F3" formatting in WriteXml
-                    // does. A file saved under one decimal separator may read back as 0 under
-                    // another.
-                    double.TryParse(xmlelement1.InnerText, out m_turnAroundTime);
+                    // Parsing uses the invariant culture, just as the "F3" formatting in WriteXml
+                    // does, so a file reads back the same on any machine.
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_turnAroundTime);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BeaconEastings")) {
-                    double.TryParse(xmlelement1.InnerText, out m_beaconEastings);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_beaconEastings);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BeaconNorthings")) {
-                    double.TryParse(xmlelement1.InnerText, out m_beaconNorthings);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_beaconNorthings);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BeaconDepth")) {
-                    double.TryParse(xmlelement1.InnerText, out m_beaconDepth);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_beaconDepth);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("SoundVelocityDuringCollection")) {
-                    double.TryParse(xmlelement1.InnerText, out m_soundVelocityCollect);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_soundVelocityCollect);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("SoundVelocityEstimate")) {
-                    double.TryParse(xmlelement1.InnerText, out m_soundVelocityEstimate);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_soundVelocityEstimate);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverStarboardOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverStarboard);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverStarboard);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverForwardOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverForward);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverForward);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverDepthOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverDepthOffset);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverDepthOffset);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverDepth")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverDepth);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverDepth);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("AntennaStarboardOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_antennaStarboard);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_antennaStarboard);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("AntennaForwardOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_antennaForward);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_antennaForward);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("AntennaHeightOffset")) {
-                    double.TryParse(xmlelement1.InnerText, out m_antennaHeight);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_antennaHeight);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("DGPSLag")) {
-                    double.TryParse(xmlelement1.InnerText, out m_dGPSLag);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_dGPSLag);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("RangeError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_rangeError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_rangeError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("RangeGateError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_rangeGateError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_rangeGateError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("DGPSError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_dGPSError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_dGPSError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BeaconPositionError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_beaconPositionError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_beaconPositionError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BeaconDepthError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_beaconDepthError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_beaconDepthError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("SoundVelocityError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_soundVelocityError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_soundVelocityError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverDepthError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverDepthError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverDepthError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverOffsetError")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverOffsetError);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverOffsetError);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("BoresightAngleLimit")) {
-                    double.TryParse(xmlelement1.InnerText, out m_boresightAngleLimit);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_boresightAngleLimit);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("DepthDifferenceLimit")) {
-                    double.TryParse(xmlelement1.InnerText, out m_depthDifferenceLimit);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_depthDifferenceLimit);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("AngleGate")) {
-                    double.TryParse(xmlelement1.InnerText, out m_angleGate);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_angleGate);
                     continue;
                 }
                 // The presence of this element alone turns the flag on, even when its text fails
                 // to parse and the value becomes 0.
                 if (xmlelement1.Name.Equals("KnownHeadingCorrection")) {
-                    double.TryParse(xmlelement1.InnerText, out m_knownHeadingCorrectionVal);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_knownHeadingCorrectionVal);
                     // The flag is set after the value so that both reflect this element.
                     m_knownHeadingCorrection = true;
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverToShipPitchCorrection")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverPitchCorrection);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverPitchCorrection);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverToShipRollCorrection")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverRollCorrection);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverRollCorrection);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("TransceiverToShipHeadingCorrection")) {
-                    double.TryParse(xmlelement1.InnerText, out m_transceiverHeadingCorrection);
+                    double.TryParse(xmlelement1.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out m_transceiverHeadingCorrection);
                     continue;
                 }
                 if (xmlelement1.Name.Equals("Comment")) {

@@ -541,10 +541,9 @@ namespace CenterSpace.NMath.Core
 
     public static Polynomial operator -( double s, Polynomial p ) 
     { 
-      DoubleVector coeff = (DoubleVector)p.Coeff.Clone();
-      // Only the constant term changes as s - c0; the other terms keep their sign, so this is not
-      // s - p. The same applies to the scalar + and - operators above, which change coeff[0] only.
-      coeff[0] = s - coeff[0];
+      // Every term is negated and s is added to the constant term.
+      DoubleVector coeff = -p.Coeff;
+      coeff[0] = s + coeff[0];
       return new Polynomial( coeff );
     }
 		

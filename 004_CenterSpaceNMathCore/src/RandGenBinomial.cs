@@ -141,9 +141,13 @@ namespace CenterSpace.NMath.Core
       RandGenBinomial clone = new RandGenBinomial();
       clone.trials_ = trials_;
       clone.probability_ = probability_;
-      // Cloning the delegate keeps the same Target object, so the clone and the original draw from
-      // one shared uniform source.
-      clone.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      // A uniform source whose object can be cloned is copied with its state, so the clone
+      // repeats the original's deviates instead of sharing one source with it.
+      if ( rand_.Target is ICloneable )
+        clone.UniformDeviateMethod = (UniformRandomNumber)UniformRandomNumber.CreateDelegate( typeof(UniformRandomNumber),
+          ((ICloneable)rand_.Target).Clone(), rand_.Method.Name );
+      else
+        clone.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
       // The cached values are copied so the clone does not need to rebuild them on its first draw.
       clone.pold_ = pold_;
       clone.pc_ = pc_;

@@ -259,9 +259,13 @@ namespace CenterSpace.NMath.Core
       RandGenGamma clone = new RandGenGamma( false );
       clone.order_ = order_;
       clone.scale_ = scale_;
-      // Cloning the delegate shares its Target, so the clone and the original advance the same
-      // uniform source.
-      clone.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
+      // A uniform source whose object can be cloned is copied with its state, so the clone
+      // repeats the original's deviates instead of sharing one source with it.
+      if ( rand_.Target is ICloneable )
+        clone.UniformDeviateMethod = (UniformRandomNumber)UniformRandomNumber.CreateDelegate( typeof(UniformRandomNumber),
+          ((ICloneable)rand_.Target).Clone(), rand_.Method.Name );
+      else
+        clone.UniformDeviateMethod = (UniformRandomNumber)rand_.Clone();
 
       clone.SetConstants();
       return clone;

@@ -80,7 +80,7 @@ using CenterSpace.NMath.Core;
 		/// before January 2 of year 1. Such a value is then moved forward by whole days to lie on
 		/// or after Ref less one hour.
 		/// </summary>
-		public static bool TryParseDateRange(string strDate,  string[] Formatting, ref DateTime dtDate, ref DateTime Ref) {if (DateTime.TryParseExact(strDate,  Formatting,   null, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.NoCurrentDateDefault, out dtDate)) {if (dtDate < new DateTime(1, 1, 2)) {TimeSpan TimeBoost = new TimeSpan(1, 0, 0);TimeSpan TimeDiff = dtDate - Ref + TimeBoost;
+		public static bool TryParseDateRange(string strDate,  string[] Formatting, ref DateTime dtDate, ref DateTime Ref) {if (DateTime.TryParseExact(strDate,  Formatting,   CultureInfo.InvariantCulture, DateTimeStyles.AllowWhiteSpaces | DateTimeStyles.NoCurrentDateDefault, out dtDate)) {if (dtDate < new DateTime(1, 1, 2)) {TimeSpan TimeBoost = new TimeSpan(1, 0, 0);TimeSpan TimeDiff = dtDate - Ref + TimeBoost;
 					if (TimeDiff < TimeSpan.Zero) {
 						// Days of a negative span truncates toward zero, so 1 minus Days moves the
 						// time past Ref; a gap of minus 2.5 days adds 3 days.
@@ -392,8 +392,8 @@ using CenterSpace.NMath.Core;
 					// rounding yields NaN.
 					Azi = System.Math.Asin(Mat[2,0]) * 180/Math.PI;
 					Inc = System.Math.Asin(Mat[2,1]) * -180/Math.PI;
-					// s is zero when both bottom-row entries are zero, so ll and mm divide by zero
-					// and Grade comes from Atan2 of infinities or NaN.
+					// s is zero when both bottom-row entries are zero, that is with no tilt; ll and
+					// mm are then read from the declination turn in the top-left block.
 					s = Convert.ToDouble(System.Math.Pow(Mat[2,1],2) + System.Math.Pow(Mat[2,0],2));
 					if (Mat[2,2] >= 0)
 					{
@@ -402,6 +402,11 @@ using CenterSpace.NMath.Core;
 						d = Mat[1,2] * Mat[2,0];
 						mm = (d - Mat[2,1] * Mat[0,2])/s;
 
+						if (s == 0)
+						{
+							ll = Mat[0,0];
+							mm = Mat[0,1];
+						}
 					}
 					else
 					{
@@ -430,6 +435,12 @@ using CenterSpace.NMath.Core;
 						ll = (n - Mat[1,2] * Mat[2,1])/l;
 						m = Mat[1,2] * Mat[2,0];
 						mm = (m - Mat[0,2] * Mat[2,1])/l;
+						// With no tilt l is zero, as s is above.
+						if (l == 0)
+						{
+							ll = Mat[0,0];
+							mm = Mat[0,1];
+						}
 					}
 					else
 					{

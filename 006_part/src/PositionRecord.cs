@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Xml;
 
@@ -18,8 +19,8 @@ public partial class PositionRecord : TimedRecord
 	{
 		XmlElement newFixElem = xmldoc.CreateElement("PositionRecord");
 		base.WriteXml(newFixElem, xmldoc);
-		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "E", this.easting.ToString("F3"));
-		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "N", this.northing.ToString("F3"));
+		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "E", this.easting.ToString("F3", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, newFixElem, "N", this.northing.ToString("F3", CultureInfo.InvariantCulture));
 		xmlElem.AppendChild(newFixElem);
 	}
 

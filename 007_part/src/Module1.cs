@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Data;
+using System.Globalization;
 using System.Xml;
 using System.Text;
 using System.Collections;
@@ -50,14 +51,14 @@ public class AcousticRecord : TimedRecord
         {
             switch (child.Name)
             {
-                case "X": double.TryParse(child.InnerText, out x); break;
-                case "Y": double.TryParse(child.InnerText, out y); break;
-                case "Depth": double.TryParse(child.InnerText, out depth); break;
-                case "Quality": double.TryParse(child.InnerText, out quality); break;
-                case "Pitch": double.TryParse(child.InnerText, out pitch); break;
-                case "Roll": double.TryParse(child.InnerText, out roll); break;
-                case "Heading": double.TryParse(child.InnerText, out heading); break;
-                case "SlantRange": double.TryParse(child.InnerText, out slantRange); break;
+                case "X": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out x); break;
+                case "Y": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out y); break;
+                case "Depth": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out depth); break;
+                case "Quality": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out quality); break;
+                case "Pitch": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out pitch); break;
+                case "Roll": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out roll); break;
+                case "Heading": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out heading); break;
+                case "SlantRange": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out slantRange); break;
             }
         }
     }
@@ -72,14 +73,14 @@ public class AcousticRecord : TimedRecord
     {
         XmlElement record = document.CreateElement("AcousticRecord");
         base.WriteXml(record, document);
-        GeneralUtilities.AppendTextElement(document, record, "X", x.ToString("F5"));
-        GeneralUtilities.AppendTextElement(document, record, "Y", y.ToString("F5"));
-        GeneralUtilities.AppendTextElement(document, record, "Depth", depth.ToString("F5"));
-        GeneralUtilities.AppendTextElement(document, record, "Quality", quality.ToString("F5"));
-        GeneralUtilities.AppendTextElement(document, record, "Pitch", pitch.ToString("F3"));
-        GeneralUtilities.AppendTextElement(document, record, "Roll", roll.ToString("F3"));
-        GeneralUtilities.AppendTextElement(document, record, "Heading", heading.ToString("F3"));
-        GeneralUtilities.AppendTextElement(document, record, "SlantRange", slantRange.ToString("F3"));
+        GeneralUtilities.AppendTextElement(document, record, "X", x.ToString("F5", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Y", y.ToString("F5", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Depth", depth.ToString("F5", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Quality", quality.ToString("F5", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Pitch", pitch.ToString("F3", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Roll", roll.ToString("F3", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "Heading", heading.ToString("F3", CultureInfo.InvariantCulture));
+        GeneralUtilities.AppendTextElement(document, record, "SlantRange", slantRange.ToString("F3", CultureInfo.InvariantCulture));
         parent.AppendChild(record);
     }
     public double _Deleted
@@ -120,11 +121,11 @@ public partial class PositionRecord
         {
             if (child.Name.Equals("E"))
             {
-                double.TryParse(child.InnerText, out easting);
+                double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out easting);
             }
             else if (child.Name.Equals("N"))
             {
-                double.TryParse(child.InnerText, out northing);
+                double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out northing);
             }
         }
     }
@@ -263,7 +264,7 @@ public class AcousticDataSet : GenericSeries
                         TimeSpan interval = next.Time - previous.Time;
                         // This is the linear weight between the two fixes. With fixes at 10:00:00
                         // and 10:00:04 and an acoustic time of 10:00:01, the fraction is 0.25.
-                        double fraction = elapsed.TotalSeconds / interval.TotalSeconds;
+                        double fraction = interval.Ticks == 0 ? 0 : elapsed.TotalSeconds / interval.TotalSeconds;
                         double interpolatedX = previous.Easting + (next.Easting - previous.Easting) * fraction;
                         double interpolatedY = previous.Northing + (next.Northing - previous.Northing) * fraction;
                         base.AddPosition(new PositionRecord(time, interpolatedX, interpolatedY));
@@ -448,16 +449,16 @@ public class LogFileReader : DataSourceBase
                         {
                             double pitch, roll, heading, slantRange;
                             bool attitudeValid = true;
-                            attitudeValid &= double.TryParse(fields[9], out pitch);
-                            attitudeValid &= double.TryParse(fields[10], out roll);
-                            attitudeValid &= double.TryParse(fields[11], out heading);
-                            attitudeValid &= double.TryParse(fields[16], out slantRange);
+                            attitudeValid &= double.TryParse(fields[9], NumberStyles.Float, CultureInfo.InvariantCulture, out pitch);
+                            attitudeValid &= double.TryParse(fields[10], NumberStyles.Float, CultureInfo.InvariantCulture, out roll);
+                            attitudeValid &= double.TryParse(fields[11], NumberStyles.Float, CultureInfo.InvariantCulture, out heading);
+                            attitudeValid &= double.TryParse(fields[16], NumberStyles.Float, CultureInfo.InvariantCulture, out slantRange);
                             double acousticX, acousticY, depth, quality;
                             bool positionValid = true;
-                            positionValid &= double.TryParse(fields[6], out acousticX);
-                            positionValid &= double.TryParse(fields[7], out acousticY);
-                            positionValid &= double.TryParse(fields[8], out depth);
-                            positionValid &= double.TryParse(fields[12], out quality);
+                            positionValid &= double.TryParse(fields[6], NumberStyles.Float, CultureInfo.InvariantCulture, out acousticX);
+                            positionValid &= double.TryParse(fields[7], NumberStyles.Float, CultureInfo.InvariantCulture, out acousticY);
+                            positionValid &= double.TryParse(fields[8], NumberStyles.Float, CultureInfo.InvariantCulture, out depth);
+                            positionValid &= double.TryParse(fields[12], NumberStyles.Float, CultureInfo.InvariantCulture, out quality);
                             // A record whose position fields fail to parse is still kept for its
                             // attitude and range, with X, Y and depth set to NaN. Quality keeps
                             // whatever TryParse left in it.
@@ -496,8 +497,8 @@ public class LogFileReader : DataSourceBase
                     {
                         double positionX, positionY;
                         bool valid = true;
-                        valid &= double.TryParse(fields[6], out positionX);
-                        valid &= double.TryParse(fields[7], out positionY);
+                        valid &= double.TryParse(fields[6], NumberStyles.Float, CultureInfo.InvariantCulture, out positionX);
+                        valid &= double.TryParse(fields[7], NumberStyles.Float, CultureInfo.InvariantCulture, out positionY);
                         if (valid)
                         {
                             PositionRecord position = new PositionRecord(time, positionX, positionY);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -66,14 +67,18 @@ public class AcousticLogImporter : DataSourceBase {
 						heave[9], .
 						toss[10] .*/
 
-					surveyLog.Units = lHeadSteps[6];
-					surveyLog.VesselName = lHeadSteps[3];
+					// A header with fewer than seven fields is skipped, as the V5 reader does.
+					if (lHeadSteps.Length >= 7)
+					{
+						surveyLog.Units = lHeadSteps[6];
+						surveyLog.VesselName = lHeadSteps[3];
 
-					DateTime dateResult = new DateTime();
-					// The previous header time is passed by reference so that time-only formats
-					// can take their date from it.
-					if (TryParseDates(lHeadSteps[2], ref dateResult, ref headerTime))
-						headerTime = dateResult;
+						DateTime dateResult = new DateTime();
+						// The previous header time is passed by reference so that time-only formats
+						// can take their date from it.
+						if (TryParseDates(lHeadSteps[2], ref dateResult, ref headerTime))
+							headerTime = dateResult;
+					}
 
 				}
 				else if (currentLine.IndexOf("TPDR", StringComparison.OrdinalIgnoreCase) == 0)
@@ -117,17 +122,17 @@ public class AcousticLogImporter : DataSourceBase {
 								OK &= int.TryParse(twoSplits[2], out threshold);
 							}
 
-							OK &= double.TryParse(lQbHRSteps[7], out double hrHigh);
-							OK &= double.TryParse(lQbHRSteps[8], out double hrLow);
-							OK &= double.TryParse(lQbHRSteps[9], out double bsum);
-							OK &= double.TryParse(lQbHRSteps[10], out double ns);
+							OK &= double.TryParse(lQbHRSteps[7], NumberStyles.Float, CultureInfo.InvariantCulture, out double hrHigh);
+							OK &= double.TryParse(lQbHRSteps[8], NumberStyles.Float, CultureInfo.InvariantCulture, out double hrLow);
+							OK &= double.TryParse(lQbHRSteps[9], NumberStyles.Float, CultureInfo.InvariantCulture, out double bsum);
+							OK &= double.TryParse(lQbHRSteps[10], NumberStyles.Float, CultureInfo.InvariantCulture, out double ns);
 
 							// Coordinates are optional: if any of the three fails to parse, all
 							// three become NaN and the sample is still kept.
 							bool dmsGPS = true;
-							dmsGPS &= double.TryParse(lQbHRSteps[11], out double easting);
-							dmsGPS &= double.TryParse(lQbHRSteps[12], out double northing);
-							dmsGPS &= double.TryParse(lQbHRSteps[13], out double depth);
+							dmsGPS &= double.TryParse(lQbHRSteps[11], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting);
+							dmsGPS &= double.TryParse(lQbHRSteps[12], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing);
+							dmsGPS &= double.TryParse(lQbHRSteps[13], NumberStyles.Float, CultureInfo.InvariantCulture, out double depth);
 
 							if (!dmsGPS)
 							{
@@ -172,8 +177,8 @@ public class AcousticLogImporter : DataSourceBase {
 							bool OK = true;
 							// Position lines have northing in column 9 before easting in column
 							// 10, the reverse of acoustic lines.
-							OK &= double.TryParse(lPositionSteps[9], out double northing);
-							OK &= double.TryParse(lPositionSteps[10], out double easting);
+							OK &= double.TryParse(lPositionSteps[9], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing);
+							OK &= double.TryParse(lPositionSteps[10], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting);
 							if (OK)
 							{
 								PositionRecord positionData = new PositionRecord(timestamp, easting, northing);

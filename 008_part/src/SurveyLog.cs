@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -57,13 +58,13 @@ public class SurveyAcousticRecord : TimedRecord {
 	{
 		foreach (XmlElement child in element.ChildNodes) {
 			switch (child.Name) {
-				case "E": double.TryParse(child.InnerText, out easting); break;
-				case "N": double.TryParse(child.InnerText, out northing); break;
-				case "Depth": double.TryParse(child.InnerText, out depth); break;
-				case "HRHigh": double.TryParse(child.InnerText, out hrHigh); break;
-				case "HRLow": double.TryParse(child.InnerText, out hrLow); break;
-				case "BSum": double.TryParse(child.InnerText, out bsum); break;
-				case "NS": double.TryParse(child.InnerText, out ns); break;
+				case "E": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out easting); break;
+				case "N": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out northing); break;
+				case "Depth": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out depth); break;
+				case "HRHigh": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out hrHigh); break;
+				case "HRLow": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out hrLow); break;
+				case "BSum": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out bsum); break;
+				case "NS": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out ns); break;
 				case "Algo": int.TryParse(child.InnerText, out algo); break;
 				case "BumFactor": int.TryParse(child.InnerText, out bumFactor); break;
 				case "Threshold": int.TryParse(child.InnerText, out threshold); break;
@@ -79,13 +80,13 @@ public class SurveyAcousticRecord : TimedRecord {
 	{
 		XmlElement record = xmldoc.CreateElement("AcousticRecord");
 		base.WriteXml(record, xmldoc);
-		GeneralUtilities.AppendTextElement(xmldoc, record, "E", easting.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "N", northing.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "Depth", depth.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "HRHigh", hrHigh.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "HRLow", hrLow.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "BSum", bsum.ToString("F5"));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "NS", ns.ToString("F5"));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "E", easting.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "N", northing.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "Depth", depth.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "HRHigh", hrHigh.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "HRLow", hrLow.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "BSum", bsum.ToString("F5", CultureInfo.InvariantCulture));
+		GeneralUtilities.AppendTextElement(xmldoc, record, "NS", ns.ToString("F5", CultureInfo.InvariantCulture));
 		GeneralUtilities.AppendTextElement(xmldoc, record, "Algo", algo.ToString());
 		GeneralUtilities.AppendTextElement(xmldoc, record, "BumFactor", bumFactor.ToString());
 		GeneralUtilities.AppendTextElement(xmldoc, record, "Threshold", threshold.ToString());
