@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
-/// A timed easting and northing; its constructors stand in the other part of this class.
+/// A timed easting and northing; its constructors stand in PositionRecord.Constructors.cs.
 /// </summary>
 public partial class PositionRecord : TimedRecord
 {

@@ -39,7 +39,7 @@ public partial class MainForm
 
         if (nativeBuffer != null)
         {
-            Module1.Release(nativeBuffer);
+            NativeMemory.Release(nativeBuffer);
             nativeBuffer = null;
         }
     }

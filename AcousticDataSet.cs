@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Xml;
 using System.Text;
 using System.Collections;
-using System.Runtime.InteropServices;
 
 public class AcousticRecord : TimedRecord
 {
@@ -110,30 +109,6 @@ public class AcousticRecord : TimedRecord
         {
             base.DisposeCore(false);
         }
-    }
-}
-public partial class PositionRecord
-{
-    public PositionRecord(XmlElement element, XmlDocument document)
-        : base(element, document)
-    {
-        foreach (XmlElement child in element.ChildNodes)
-        {
-            if (child.Name.Equals("E"))
-            {
-                double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out easting);
-            }
-            else if (child.Name.Equals("N"))
-            {
-                double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out northing);
-            }
-        }
-    }
-    public PositionRecord(DateTime time, double x, double y)
-        : base(time)
-    {
-        easting = x;
-        northing = y;
     }
 }
 public class AcousticDataSet : GenericSeries
@@ -558,41 +533,5 @@ public class LogFileReader : DataSourceBase
         formats[0] = "yyyy/MM/dd HH:mm:ss";
         formats[1] = "dd-MMM-yyyy HH:mm:ss.FFFFF";
         return GeneralUtilities.TryParseDateRange(text, formats, ref time, ref lastTime);
-    }
-}
-/// <summary>
-/// The unmanaged block that MainForm holds for its lifetime.
-/// </summary>
-public unsafe struct NativeBuffer
-{
-    public fixed byte Data[224];
-}
-
-/// <summary>
-/// Allocation, set-up and release of unmanaged blocks.
-/// </summary>
-public static unsafe class Module1
-{
-    public static void* Allocate(uint size)
-    {
-        return (void*)Marshal.AllocHGlobal((int)size);
-    }
-
-    /// <summary>
-    /// Clears the block and hands it back.
-    /// </summary>
-    public static NativeBuffer* Initialize(NativeBuffer* buffer)
-    {
-        byte* bytes = (byte*)buffer;
-        for (int i = 0; i < sizeof(NativeBuffer); i++)
-        {
-            bytes[i] = 0;
-        }
-        return buffer;
-    }
-
-    public static void Release(void* block)
-    {
-        Marshal.FreeHGlobal((IntPtr)block);
     }
 }

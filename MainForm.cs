@@ -148,12 +148,12 @@ public partial class MainForm : Form
             // The native block is taken first and then set up in a separate step. If the set-up
             // step throws, the finally block passes the raw pointer to the release call, so the
             // block is not kept when the form fails to build.
-            NativeBuffer* allocation = (NativeBuffer*)Module1.Allocate(224u);
+            NativeBuffer* allocation = (NativeBuffer*)NativeMemory.Allocate((uint)sizeof(NativeBuffer));
             bool initialized = false;
             NativeBuffer* buffer;
             try
             {
-                buffer = allocation != null ? Module1.Initialize(allocation) : null;
+                buffer = allocation != null ? NativeMemory.Initialize(allocation) : null;
                 initialized = true;
             }
             finally
@@ -162,7 +162,7 @@ public partial class MainForm : Form
                 // runs solely on the exception path.
                 if (!initialized)
                 {
-                    Module1.Release((void*)allocation);
+                    NativeMemory.Release((void*)allocation);
                 }
             }
 
