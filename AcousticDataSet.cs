@@ -82,7 +82,7 @@ public class AcousticRecord : TimedRecord
         GeneralUtilities.AppendTextElement(document, record, "SlantRange", slantRange.ToString("F3", CultureInfo.InvariantCulture));
         parent.AppendChild(record);
     }
-    public double _Deleted
+    public double Reading
     {
         get
         {
@@ -201,7 +201,7 @@ public class AcousticDataSet : GenericSeries
     }
     public override void Update(SurveySettings settings)
     {
-        base.ClearFirstList();
+        base.ClearPositions();
         fixRecords.Clear();
         TimeSpan maxGap = new TimeSpan(0, 2, 0);
         TimeSpan offset = new TimeSpan(0L);
@@ -342,7 +342,7 @@ public class AcousticDataSet : GenericSeries
         }
         return true;
     }
-    public DateTime _Deleted
+    public DateTime HeaderTime
     {
         get
         {
@@ -359,7 +359,7 @@ public class LogFileReader : DataSourceBase
     public LogFileReader()
     {
     }
-    public override bool TryImport(string line)
+    public override bool CanImport(string line)
     {
         bool hasRawFields = false;
         // The test uses > 0 rather than >= 0, so the marker matches only when it is not at the
@@ -370,7 +370,7 @@ public class LogFileReader : DataSourceBase
         }
         return hasRawFields;
     }
-    public override bool TryExport(string fileName, TransceiverList settings, BeaconList feedback)
+    public override bool ImportFile(string fileName, TransceiverList transceivers, BeaconList beacons)
     {
         FileStream stream = null;
         StreamReader reader = null;
@@ -404,7 +404,7 @@ public class LogFileReader : DataSourceBase
                         DateTime headerTime = default(DateTime);
                         if (TryParseTime(header[2], ref headerTime, ref lastTime))
                         {
-                            dataSet._Deleted = headerTime;
+                            dataSet.HeaderTime = headerTime;
                             lastTime = headerTime;
                         }
                     }

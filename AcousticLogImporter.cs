@@ -11,14 +11,11 @@ public class AcousticLogImporter : DataSourceBase {
 
 	public AcousticLogImporter() : base() { }
 
-	public override bool TryImport( string fileName )
+	public override bool CanImport( string line )
 	{
-		bool flag = false;
-		if (fileName.IndexOf(",l,m,Qbsum", StringComparison.OrdinalIgnoreCase) > 0)
-			flag = true;
-		return flag;
+		return line.IndexOf(",l,m,Qbsum", StringComparison.OrdinalIgnoreCase) > 0;
 	}
-	public override bool TryExport(string fileName, TransceiverList guildLookup, BeaconList targetLkp)
+	public override bool ImportFile(string fileName, TransceiverList transceivers, BeaconList beacons)
 	{
 		bool successful = false;
 		string currentLine = null;
@@ -91,7 +88,7 @@ public class AcousticLogImporter : DataSourceBase {
 
 						if ((lTPDRSteps.Length >= 4) && int.TryParse(lTPDRSteps[3], out int index))
 						{
-							targetLkp.Set(index, lTPDRSteps[2]);
+							beacons.Set(index, lTPDRSteps[2]);
 						}
 					}
 				}
@@ -109,17 +106,17 @@ public class AcousticLogImporter : DataSourceBase {
 							// Strips the first and last character of field 4 before splitting it
 							// into three integers, e.g. "(1,2,3)" gives "1,2,3".
 							numbersPart = numbersPart.Substring(1, numbersPart.Length - 2);
-							string[] twoSplits = GeneralUtilities.SplitCsvLine(numbersPart);
-							int algo = int.MinValue;
-							int bumFactor = int.MinValue;
-							int threshold = int.MinValue;
-							if (twoSplits.Length != 3)
+							string[] indexFields = GeneralUtilities.SplitCsvLine(numbersPart);
+							int transceiverIndex = int.MinValue;
+							int beaconIndex = int.MinValue;
+							int secondTransceiverIndex = int.MinValue;
+							if (indexFields.Length != 3)
 								OK = false;
 							else
 							{
-								OK &= int.TryParse(twoSplits[0], out algo);
-								OK &= int.TryParse(twoSplits[1], out bumFactor);
-								OK &= int.TryParse(twoSplits[2], out threshold);
+								OK &= int.TryParse(indexFields[0], out transceiverIndex);
+								OK &= int.TryParse(indexFields[1], out beaconIndex);
+								OK &= int.TryParse(indexFields[2], out secondTransceiverIndex);
 							}
 
 							OK &= double.TryParse(lQbHRSteps[7], NumberStyles.Float, CultureInfo.InvariantCulture, out double hrHigh);
@@ -129,12 +126,12 @@ public class AcousticLogImporter : DataSourceBase {
 
 							// Coordinates are optional: if any of the three fails to parse, all
 							// three become NaN and the sample is still kept.
-							bool dmsGPS = true;
-							dmsGPS &= double.TryParse(lQbHRSteps[11], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting);
-							dmsGPS &= double.TryParse(lQbHRSteps[12], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing);
-							dmsGPS &= double.TryParse(lQbHRSteps[13], NumberStyles.Float, CultureInfo.InvariantCulture, out double depth);
+							bool positionValid = true;
+							positionValid &= double.TryParse(lQbHRSteps[11], NumberStyles.Float, CultureInfo.InvariantCulture, out double easting);
+							positionValid &= double.TryParse(lQbHRSteps[12], NumberStyles.Float, CultureInfo.InvariantCulture, out double northing);
+							positionValid &= double.TryParse(lQbHRSteps[13], NumberStyles.Float, CultureInfo.InvariantCulture, out double depth);
 
-							if (!dmsGPS)
+							if (!positionValid)
 							{
 								easting      = double.NaN;
 								northing     = double.NaN;
@@ -146,12 +143,12 @@ public class AcousticLogImporter : DataSourceBase {
 							// reporting an error.
 							if (OK)
 							{
-								guildLookup.Set( algo, null );
-								targetLkp.Set( bumFactor, null );
-								guildLookup.Set( threshold, null );
+								transceivers.Set( transceiverIndex, null );
+								beacons.Set( beaconIndex, null );
+								transceivers.Set( secondTransceiverIndex, null );
 
 								SurveyAcousticRecord lQbHRData = new SurveyAcousticRecord(timestamp, easting, northing, depth,
-									hrHigh, hrLow, bsum, ns, algo, bumFactor, threshold);
+									hrHigh, hrLow, bsum, ns, transceiverIndex, beaconIndex, secondTransceiverIndex);
 
 								surveyLog.AddAcousticRecord(lQbHRData);
 								// Start and End are widened with every stored sample, so
@@ -191,12 +188,12 @@ public class AcousticLogImporter : DataSourceBase {
 
 				}
 			}
-			AcousticDataSet splinterData = null;
+			AcousticDataSet segment = null;
 			// Each call removes one block that is separated by a gap of three minutes or more and
 			// returns it, until none is left.
-			while (surveyLog.SplitSegment(ref splinterData, new TimeSpan(0, 3, 0)))
+			while (surveyLog.SplitSegment(ref segment, new TimeSpan(0, 3, 0)))
 			{
-				entries.Add(splinterData);
+				entries.Add(segment);
 			}
 			// The remainder is added only if it still holds acoustic samples, so a file with only
 			// positions gives no survey.

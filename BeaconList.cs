@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
@@ -82,7 +81,6 @@ public class BeaconList : IDisposable
         return (string)beacons.GetByIndex(position);
     }
 
-    [return: MarshalAs(UnmanagedType.U1)]
     public bool TryGetIndex(string name, ref int index)
     {
         // On no match the caller gets -1 and false; the first name in ascending index order wins
@@ -139,14 +137,14 @@ public class BeaconList : IDisposable
         }
     }
 
-    protected virtual void Dispose3([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
     }
 
     [DebuggerStepThrough]
     public void Dispose()
     {
-        Dispose3(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

@@ -393,7 +393,7 @@ public class CalibrationSolver
 
 	#region Methods
 	/// <summary>
-	/// Takes the fixes of the data sets (each already updated with the settings: GetFirstList holds
+	/// Takes the fixes of the data sets (each already updated with the settings: GetPositions holds
 	/// the interpolated antenna position of each fix in FixRecords) and a copy of the settings.
 	/// Clears the results of any former run.
 	/// </summary>
@@ -740,7 +740,7 @@ public class CalibrationSolver
 	/// </summary>
 	private void AddFixes(AcousticDataSet dataSet)
 	{
-		SortedRecordList positions = dataSet.GetFirstList();
+		SortedRecordList positions = dataSet.GetPositions();
 		ArrayList records = dataSet.FixRecords;
 		if (positions == null || records == null || positions.Count != records.Count)
 		{

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Runtime.InteropServices;
 
 /// <summary>
 /// Holds imported entries as untyped objects along with a display label.
@@ -8,10 +7,8 @@ public abstract class DataSourceBase
 {
 	protected ArrayList entries;
 	protected string label;
-	[return: MarshalAs(UnmanagedType.U1)]
-	public abstract bool TryImport(string filename);
-	[return: MarshalAs(UnmanagedType.U1)]
-	public abstract bool TryExport(string str, TransceiverList action, BeaconList errorCheck);
+	public abstract bool CanImport(string line);
+	public abstract bool ImportFile(string fileName, TransceiverList transceivers, BeaconList beacons);
 	public string Label
 	{
 		get {

@@ -1,11 +1,10 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
-/// Named series holding time-sorted position records in listA and sensor records in listB, with
+/// Named series holding time-sorted position and sensor records, with
 /// display and source-file details.
 /// </summary>
 public abstract class GenericSeries : IDisposable
@@ -19,14 +18,14 @@ public abstract class GenericSeries : IDisposable
 	protected string seriesName;
 	protected Color seriesColor;
 	protected bool isVisible;
-	protected SortedRecordList listA;
-	protected SortedRecordList listB;
+	protected SortedRecordList positions;
+	protected SortedRecordList sensors;
 	protected string vesselName;
 	protected string units;
 
-	public abstract void Render(SurveySettings sFileName);
+	public abstract void Render(SurveySettings settings);
 
-	public abstract void Update(SurveySettings doc);
+	public abstract void Update(SurveySettings settings);
 
 	/// <summary>
 	/// Rebuilds only the name, vessel, units and file info from GenericData; records, colour and
@@ -34,8 +33,8 @@ public abstract class GenericSeries : IDisposable
 	/// </summary>
 	protected GenericSeries(XmlElement root, XmlDocument xmldoc)
 	{
-		listA = new SortedRecordList();
-		listB = new SortedRecordList();
+		positions = new SortedRecordList();
+		sensors = new SortedRecordList();
 		this.primaryCollection = new ArrayList();
 		this.secondaryCollection = new ArrayList();
 		sourceTag = null;
@@ -85,8 +84,8 @@ public abstract class GenericSeries : IDisposable
 	/// </summary>
 	protected GenericSeries()
 	{
-		listA = new SortedRecordList();
-		listB = new SortedRecordList();
+		positions = new SortedRecordList();
+		sensors = new SortedRecordList();
 		this.primaryCollection = new ArrayList();
 		this.secondaryCollection = new ArrayList();
 		sourceTag = null;
@@ -148,33 +147,33 @@ public abstract class GenericSeries : IDisposable
 		set => isVisible = value;
 	}
 
-	public void ClearFirstList()
+	public void ClearPositions()
 	{
-		listA.Clear();
+		positions.Clear();
 	}
 
 	public void AddPosition(PositionRecord value)
 	{
-		// Keeps listA in time order; see InsertSorted for how ties are placed.
-		listA.InsertSorted((IComparable) value);
+		// Keeps positions in time order; see InsertSorted for how ties are placed.
+		positions.InsertSorted(value);
 	}
 
 	/// <summary>
 	/// Returns the live list, so caller changes affect this series.
 	/// </summary>
-	public SortedRecordList GetFirstList() => listA;
+	public SortedRecordList GetPositions() => positions;
 
-	public void ClearSecondList()
+	public void ClearSensors()
 	{
-		listB.Clear();
+		sensors.Clear();
 	}
 
 	public void AddSensor(SensorRecord value)
 	{
-		listB.InsertSorted((IComparable) value);
+		sensors.InsertSorted(value);
 	}
 
-	public SortedRecordList GetSecondList() => listB;
+	public SortedRecordList GetSensors() => sensors;
 
 	/// <summary>
 	/// Writes only the fields the XML constructor reads back; records and colour are not saved.
@@ -191,7 +190,7 @@ public abstract class GenericSeries : IDisposable
 		root.AppendChild(xmlElement);
 	}
 
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected virtual void DisposeCore(bool disposing)
 	{
 	}
 

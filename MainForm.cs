@@ -22,7 +22,7 @@ public partial class MainForm : Form
     private SurveySettings settings;
     private BeaconList beacons;
     private TransceiverList transceivers;
-    private int deletedFlag;
+    private int resultsExported;
     private string lastDirectory;
     private CalibrationSolver solver;
     private System.Windows.Forms.GroupBox attitudeGroupBox;
@@ -172,7 +172,7 @@ public partial class MainForm : Form
             beacons = new BeaconList();
             resultsForm = null;
             aboutForm = null;
-            deletedFlag = 0;
+            resultsExported = 0;
             solver = null;
             lastDirectory = null;
             exitWithoutPrompt = false;
@@ -262,10 +262,10 @@ public partial class MainForm : Form
         }
     }
 
-    public int _Deleted
+    public int ResultsExported
     {
-        get { return deletedFlag; }
-        set { deletedFlag = value; }
+        get { return resultsExported; }
+        set { resultsExported = value; }
     }
 
     private void InitializeComponent()
@@ -1475,16 +1475,16 @@ public partial class MainForm : Form
     private bool ReadCsvFile(string path, ref DataSourceBase result, ref string error)
     {
         Priority format;
-        AcousticLogImporter headerParser;
-        LogFileReader settingsParser;
+        AcousticLogImporter logImporter;
+        LogFileReader logFileReader;
         StreamReader reader;
         FileStream stream;
         bool success = false;
         format = Priority.None;
         stream = null;
         reader = null;
-        settingsParser = new LogFileReader();
-        headerParser = new AcousticLogImporter();
+        logFileReader = new LogFileReader();
+        logImporter = new AcousticLogImporter();
         string line;
         try
         {
@@ -1501,13 +1501,13 @@ public partial class MainForm : Form
                     break;
                 }
 
-                // The header test runs before the settings-line test. A line that both recognise
-                // is therefore treated as the High format.
-                if (headerParser.TryImport(line))
+                // The V6 test runs before the V5 test. A line that both recognise is therefore
+                // treated as the High (V6) format.
+                if (logImporter.CanImport(line))
                 {
                     format = Priority.High;
                 }
-                else if (settingsParser.TryImport(line))
+                else if (logFileReader.CanImport(line))
                 {
                     format = Priority.Normal;
                 }
@@ -1554,26 +1554,26 @@ public partial class MainForm : Form
             // The parser object itself becomes the result, so the caller reads the data sets from
             // it. On failure the parser's own error text is passed back instead of a generic
             // message.
-            if (settingsParser.TryExport(path, transceivers, beacons))
+            if (logFileReader.ImportFile(path, transceivers, beacons))
             {
-                result = settingsParser;
+                result = logFileReader;
                 success = true;
             }
             else
             {
-                error = ((DataSourceBase)settingsParser).Label;
+                error = logFileReader.Label;
             }
         }
         else if (format == Priority.High)
         {
-            if (headerParser.TryExport(path, transceivers, beacons))
+            if (logImporter.ImportFile(path, transceivers, beacons))
             {
-                result = headerParser;
+                result = logImporter;
                 success = true;
             }
             else
             {
-                error = ((DataSourceBase)headerParser).Label;
+                error = logImporter.Label;
             }
         }
 
@@ -2191,7 +2191,7 @@ public partial class MainForm : Form
         {
             // A successful export marks the form as finished and closes it without the exit
             // prompt.
-            _Deleted = 1;
+            ResultsExported = 1;
             exitWithoutPrompt = true;
             Close();
         }
@@ -3422,7 +3422,7 @@ public partial class MainForm : Form
         }
     }
 
-    protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+    protected override void Dispose(bool disposing)
     {
         // On disposal the cleanup call runs first, and the base form is still disposed in finally
         // even if it throws.

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 
 /// <summary>
 /// Wraps module failures; construct with an inner exception to keep the original cause.
@@ -28,14 +27,14 @@ public class ModuleException : Exception, IDisposable
     {
     }
 
-    protected virtual void Dispose2([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
     }
 
     [DebuggerStepThrough]
     public void Dispose()
     {
-        Dispose2(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

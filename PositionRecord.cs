@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
@@ -39,9 +38,9 @@ public partial class PositionRecord : TimedRecord
 	/// <summary>
 	/// Both branches pass the flag unchanged to the base.
 	/// </summary>
-	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected override void DisposeCore(bool disposing)
 	{
-		if (gcHeap) {
+		if (disposing) {
 			base.DisposeCore(true);
 		} else {
 			base.DisposeCore(false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
@@ -99,7 +98,7 @@ public class RecordFileInfo : IDisposable
 		set => positionCount = value;
 	}
 
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected virtual void DisposeCore(bool disposing)
 	{
 	}
 

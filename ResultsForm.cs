@@ -177,7 +177,7 @@ public class ResultsForm : Form
     }
 
     /// <summary>
-    /// Fills the plan series from the set's used fixes: GetFirstList holds the antenna position
+    /// Fills the plan series from the set's used fixes: GetPositions holds the antenna position
     /// interpolated at each of them (the track) and FixRecords, in the same order, the USBL beacon
     /// fixes, which may be NaN.
     /// </summary>
@@ -185,7 +185,7 @@ public class ResultsForm : Form
     {
         series.Fixes.Clear();
         series.Track.Clear();
-        foreach (PositionRecord position in dataSet.GetFirstList())
+        foreach (PositionRecord position in dataSet.GetPositions())
         {
             series.Track.Add(position.Easting, position.Northing);
         }

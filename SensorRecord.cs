@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 
 /// <summary>
 /// Only Reading is exposed; the other seven values have no accessors here.
@@ -34,9 +33,9 @@ public class SensorRecord : TimedRecord
 	/// <summary>
 	/// Both branches pass the flag unchanged to the base.
 	/// </summary>
-	protected override void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected override void DisposeCore(bool disposing)
 	{
-		if (gcHeap) {
+		if (disposing) {
 			base.DisposeCore(true);
 		} else {
 			base.DisposeCore(false);

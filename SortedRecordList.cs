@@ -1,15 +1,11 @@
 using System;
 using System.Collections;
-using System.Reflection;
-using System.Runtime.InteropServices;
 
 /// <summary>
-/// Represents an array.
+/// A list of records kept in time order.
 /// </summary>
-[DefaultMember("Item")]
 public class SortedRecordList : ArrayList, IDisposable
 {
-	// Methods:
 	public SortedRecordList()
 	{
 	}
@@ -18,28 +14,28 @@ public class SortedRecordList : ArrayList, IDisposable
 	/// Scans back from the end, so input that is already in time order costs one comparison per
 	/// insert.
 	/// </summary>
-	public void InsertSorted(IComparable inner)
+	public void InsertSorted(IComparable record)
 	{
-		int num = Count;
-		if (num == 0) {
-			Insert(0, inner);
+		int index = Count;
+		if (index == 0) {
+			Insert(0, record);
 		} else {
 			IComparable current; 
 			do {
-				num--;
-				current = (IComparable) this[num];
-			} while (current.CompareTo(inner) > 0 && num > 0);
-			// All elements were greater, so inner goes first; with equal keys it goes after the
+				index--;
+				current = (IComparable) this[index];
+			} while (current.CompareTo(record) > 0 && index > 0);
+			// All elements were greater, so record goes first; with equal keys it goes after the
 			// existing ones.
-			if (current.CompareTo(inner) > 0) {
-				Insert(0, inner);
+			if (current.CompareTo(record) > 0) {
+				Insert(0, record);
 			} else {
-				Insert(num + 1, inner);
+				Insert(index + 1, record);
 			}
 		}
 	}
 
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected virtual void DisposeCore(bool disposing)
 	{
 	}
 

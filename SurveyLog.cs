@@ -32,12 +32,12 @@ public class SurveyAcousticRecord : TimedRecord {
 	private double hrLow;
 	private double bsum;
 	private double ns;
-	private int algo;
-	private int bumFactor;
-	private int threshold;
+	private int transceiverIndex;
+	private int beaconIndex;
+	private int secondTransceiverIndex;
 
 	public SurveyAcousticRecord(DateTime time, double easting, double northing, double depth, double hrHigh, double hrLow,
-		double bsum, double ns, int algo, int bumFactor, int threshold) : base(time)
+		double bsum, double ns, int transceiverIndex, int beaconIndex, int secondTransceiverIndex) : base(time)
 	{
 		this.easting = easting;
 		this.northing = northing;
@@ -46,9 +46,9 @@ public class SurveyAcousticRecord : TimedRecord {
 		this.hrLow = hrLow;
 		this.bsum = bsum;
 		this.ns = ns;
-		this.algo = algo;
-		this.bumFactor = bumFactor;
-		this.threshold = threshold;
+		this.transceiverIndex = transceiverIndex;
+		this.beaconIndex = beaconIndex;
+		this.secondTransceiverIndex = secondTransceiverIndex;
 	}
 
 	/// <summary>
@@ -65,9 +65,9 @@ public class SurveyAcousticRecord : TimedRecord {
 				case "HRLow": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out hrLow); break;
 				case "BSum": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out bsum); break;
 				case "NS": double.TryParse(child.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out ns); break;
-				case "Algo": int.TryParse(child.InnerText, out algo); break;
-				case "BumFactor": int.TryParse(child.InnerText, out bumFactor); break;
-				case "Threshold": int.TryParse(child.InnerText, out threshold); break;
+				case "Algo": int.TryParse(child.InnerText, out transceiverIndex); break;
+				case "BumFactor": int.TryParse(child.InnerText, out beaconIndex); break;
+				case "Threshold": int.TryParse(child.InnerText, out secondTransceiverIndex); break;
 			}
 		}
 	}
@@ -87,9 +87,9 @@ public class SurveyAcousticRecord : TimedRecord {
 		GeneralUtilities.AppendTextElement(xmldoc, record, "HRLow", hrLow.ToString("F5", CultureInfo.InvariantCulture));
 		GeneralUtilities.AppendTextElement(xmldoc, record, "BSum", bsum.ToString("F5", CultureInfo.InvariantCulture));
 		GeneralUtilities.AppendTextElement(xmldoc, record, "NS", ns.ToString("F5", CultureInfo.InvariantCulture));
-		GeneralUtilities.AppendTextElement(xmldoc, record, "Algo", algo.ToString());
-		GeneralUtilities.AppendTextElement(xmldoc, record, "BumFactor", bumFactor.ToString());
-		GeneralUtilities.AppendTextElement(xmldoc, record, "Threshold", threshold.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, record, "Algo", transceiverIndex.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, record, "BumFactor", beaconIndex.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, record, "Threshold", secondTransceiverIndex.ToString());
 		xmlElem.AppendChild(record);
 	}
 }

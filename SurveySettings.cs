@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 
 /// TECHNICAL NOTES: This class describes the behaviour of an object which contains the CASIUS settings, including
 /// default values
@@ -430,15 +429,11 @@ public class SurveySettings
     }
 
     public bool KnownHeadingCorrection {
-        // Marshals the bool as a single byte when it crosses into unmanaged code.
-        [return: MarshalAs(UnmanagedType.U1)]
         get
         {
             return m_knownHeadingCorrection;
         }
 
-        // Expects a single byte for the bool when it is passed in from unmanaged code.
-        [param: MarshalAs(UnmanagedType.U1)]
         set
         {
             m_knownHeadingCorrection = value;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
@@ -48,9 +47,9 @@ public class TimedRecord : IComparable, IDisposable
 	/// Equal timestamps compare as 0, so records sharing a time keep their insertion order in a
 	/// sorted list.
 	/// </summary>
-	public virtual int CompareTo(object inner) => timestamp < (inner as TimedRecord).timestamp ? -1 : timestamp > (inner as TimedRecord).timestamp ? 1 : 0;
+	public virtual int CompareTo(object other) => timestamp < (other as TimedRecord).timestamp ? -1 : timestamp > (other as TimedRecord).timestamp ? 1 : 0;
 
-	protected virtual void DisposeCore([MarshalAs(UnmanagedType.U1)] bool gcHeap)
+	protected virtual void DisposeCore(bool disposing)
 	{
 	}
 

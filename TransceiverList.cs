@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
-using System.Runtime.InteropServices;
 using System.Xml;
 
 /// <summary>
@@ -76,7 +75,6 @@ public class TransceiverList : IDisposable
         return (string)transceivers.GetByIndex(position);
     }
 
-    [return: MarshalAs(UnmanagedType.U1)]
     public bool TryGetIndex(string name, ref int index)
     {
         // No match returns false with index -1; with repeated names the lowest index wins.
@@ -131,14 +129,14 @@ public class TransceiverList : IDisposable
         }
     }
 
-    protected virtual void Dispose4([MarshalAs(UnmanagedType.U1)] bool disposing)
+    protected virtual void Dispose(bool disposing)
     {
     }
 
     [DebuggerStepThrough]
     public void Dispose()
     {
-        Dispose4(true);
+        Dispose(true);
         GC.SuppressFinalize(this);
     }
 }

@@ -79,7 +79,7 @@ public class LogAndSettingsTests
 
         // A V6 header too short to name the vessel is skipped, and the log still loads.
         string shortHeader = V6Log(10, Start).ToString().Replace(",Vessel B,x,ES,Echo,5,0,0,0", "");
-        Assert.True(new AcousticLogImporter().TryExport(Write(folder, "short.csv", new StringBuilder(shortHeader)), new TransceiverList(), new BeaconList()));
+        Assert.True(new AcousticLogImporter().ImportFile(Write(folder, "short.csv", new StringBuilder(shortHeader)), new TransceiverList(), new BeaconList()));
 
         using (var form = new MainForm(null))
         {
@@ -124,7 +124,7 @@ public class LogAndSettingsTests
                 }
                 Assert.IsType<SurveyLog>(again[1].Tag);
                 Assert.Equal(10, ((SurveyLog)again[1].Tag).FixRecords.Count);
-                Assert.Equal(1000, ((PositionRecord)((SurveyLog)again[1].Tag).GetFirstList()[0]).Easting);
+                Assert.Equal(1000, ((PositionRecord)((SurveyLog)again[1].Tag).GetPositions()[0]).Easting);
                 var settings = Field<SurveySettings>(loaded, "settings");
                 Assert.Equal(107, settings.BeaconEastings);
                 Assert.Equal(3, settings.BeaconIndex);
@@ -150,7 +150,7 @@ public class LogAndSettingsTests
         var reader = new LogFileReader();
         string path = Write(TempFolder(), "log.csv", log);
         bool read = false;
-        InCommaCulture(() => read = reader.TryExport(path, new TransceiverList(), new BeaconList()));
+        InCommaCulture(() => read = reader.ImportFile(path, new TransceiverList(), new BeaconList()));
         Assert.True(read);
 
         Assert.Equal(2, reader.GetEntryCount());
@@ -162,8 +162,8 @@ public class LogAndSettingsTests
         Assert.Equal(Start.AddSeconds(300), second5.FileInfo.StartTime);
 
         first.Update(new SurveySettings { DGPSLag = 1.5 });
-        var position = (PositionRecord)first.GetFirstList()[0];
-        Assert.Equal(3, first.GetFirstList().Count);
+        var position = (PositionRecord)first.GetPositions()[0];
+        Assert.Equal(3, first.GetPositions().Count);
         Assert.Equal(Start.AddSeconds(1.5), position.Time);
         Assert.Equal(1001.5, position.Easting, 6);
         Assert.Equal(2003.5, position.Northing, 6);

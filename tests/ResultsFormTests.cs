@@ -17,7 +17,7 @@ public class ResultsFormTests
             DepthDifferenceLimit = 10, BoresightAngleLimit = 90,
         };
         var reader = new LogFileReader();
-        reader.TryExport(ProgramAccess.Write(ProgramAccess.TempFolder(), "circle.csv", ProgramAccess.V5CircleLog(new DateTime(2024, 5, 1, 10, 0, 0))),
+        reader.ImportFile(ProgramAccess.Write(ProgramAccess.TempFolder(), "circle.csv", ProgramAccess.V5CircleLog(new DateTime(2024, 5, 1, 10, 0, 0))),
             new TransceiverList(), new BeaconList());
         var dataSet = (AcousticDataSet)reader.GetEntry(0);
         dataSet.Update(settings);
