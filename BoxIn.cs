@@ -167,7 +167,7 @@ internal class ModelState : IDisposable
 		// Copies element by element into the data rows, so the value must have rowCount elements.
 		set { data.Slice( 6, 13, rowCount, 1, 0 )[Slice.All] = value; }
 	}
-	public DoubleMatrix Block19 {
+	public DoubleMatrix DesignMatrix {
 		get
 		{
 			Slice cols = new Slice( 19, 6 );
@@ -226,7 +226,7 @@ internal class ModelState : IDisposable
 	/// <summary>
 	/// Writes header rows only. Column 25 lies just past the identity block in columns 19-24.
 	/// </summary>
-	public void SetColumn25( double v0, double v1, double v2, double v3, double v4, double v5 )
+	public void SetPriorMisclosures( double v0, double v1, double v2, double v3, double v4, double v5 )
 	{
 		data[0, 25] = v0;
 		data[1, 25] = v1;
@@ -236,7 +236,7 @@ internal class ModelState : IDisposable
 		data[5, 25] = v5;
 	}
 
-	public void SetColumn26( double v0, double v1, double v2, double v3, double v4, double v5 )
+	public void SetPriorWeights( double v0, double v1, double v2, double v3, double v4, double v5 )
 	{
 		data[0, 26] = v0;
 		data[1, 26] = v1;
@@ -307,7 +307,7 @@ internal class SeriesModel : IDisposable
 		get { return scale; }
 		set { scale = value; }
 	}
-	public DoubleVector Column53 {
+	public DoubleVector FixWeights {
 		get { return data.Slice( 1, 53, rowCount, 1, 0 ); }
 		set { data.Slice( 1, 53, rowCount, 1, 0 )[Slice.All] = value; }
 	}
@@ -459,5 +459,3 @@ public class ModelContainer
 	}
 	#endregion
 }
-
-#pragma warning restore 109, 114

@@ -634,7 +634,7 @@ public class CalibrationSolver
 				AttitudeFix fix = (AttitudeFix)attitudeFixes[i];
 				weights[i] = fix.Gated ? fix.Weight * GatedWeightFactor : fix.Weight;
 			}
-			model.Column53 = weights;
+			model.FixWeights = weights;
 			IterateAttitude(model, attitudeFixes, angles, knownHeading);
 			if (!(gate > 0) || pass == MaximumGatePasses)
 			{
@@ -824,14 +824,14 @@ public class CalibrationSolver
 	/// </summary>
 	private void FillBoxInRows(ModelState model, ArrayList boxInFixes, double[] solution, double[] estimate, double[] priorWeight, bool[] gated)
 	{
-		DoubleMatrix design = model.Block19;
+		DoubleMatrix design = model.DesignMatrix;
 		double[] prior = new double[BoxInUnknowns];
 		for (int k = 0; k < BoxInUnknowns; k++)
 		{
 			prior[k] = design[k, k] * (estimate[k] - solution[k]);
 		}
-		model.SetColumn25(prior[0], prior[1], prior[2], prior[3], prior[4], prior[5]);
-		model.SetColumn26(priorWeight[0], priorWeight[1], priorWeight[2], priorWeight[3], priorWeight[4], priorWeight[5]);
+		model.SetPriorMisclosures(prior[0], prior[1], prior[2], prior[3], prior[4], prior[5]);
+		model.SetPriorWeights(priorWeight[0], priorWeight[1], priorWeight[2], priorWeight[3], priorWeight[4], priorWeight[5]);
 
 		DoubleVector misclosure = model.Misclosures;
 		DoubleVector weight = model.Weights;
@@ -888,7 +888,7 @@ public class CalibrationSolver
 	private static NormalEquations BoxInNormalEquations(ModelState model)
 	{
 		NormalEquations normal = new NormalEquations(BoxInUnknowns, "The box-in cannot be solved: the fixes do not determine the beacon. Sail around the beacon at several headings, or check the errors on the Settings Tab");
-		DoubleMatrix design = model.Block19;
+		DoubleMatrix design = model.DesignMatrix;
 		DoubleVector misclosure = model.Misclosures;
 		DoubleVector weight = model.Weights;
 		double[] row = new double[BoxInUnknowns];
@@ -1009,7 +1009,7 @@ public class CalibrationSolver
 
 	/// <summary>
 	/// Gauss-Newton on the three angles until the corrections are negligible. The current mount
-	/// rotation is kept in the SeriesModel header and the fix weights in its Column53.
+	/// rotation is kept in the SeriesModel header and the fix weights in its FixWeights.
 	/// </summary>
 	private void IterateAttitude(SeriesModel model, ArrayList attitudeFixes, double[] angles, double knownHeading)
 	{
@@ -1033,7 +1033,7 @@ public class CalibrationSolver
 	/// Normal equations of the attitude at the given angles, which are also written into the
 	/// SeriesModel header. Each fix gives three rows, one per vessel axis: expected less
 	/// corrected direction, with the derivatives of M(angles) m by the angles, weighted by the
-	/// fix's Column53 weight. A held heading adds the row "heading = known" with the weight
+	/// fix's weight in FixWeights. A held heading adds the row "heading = known" with the weight
 	/// Constrained set.
 	/// </summary>
 	private static NormalEquations AttitudeNormalEquations(SeriesModel model, ArrayList attitudeFixes, double[] angles, double knownHeading)
@@ -1049,7 +1049,7 @@ public class CalibrationSolver
 			Multiply(HeadingRotation(heading, true), Multiply(PitchRotation(pitch, false), RollRotation(roll, false))) };
 
 		NormalEquations normal = new NormalEquations(AttitudeUnknowns, "The attitude calibration cannot be solved: the USBL fixes do not determine pitch, roll and heading. Use fixes away from the vertical, in several directions");
-		DoubleVector weights = model.Column53;
+		DoubleVector weights = model.FixWeights;
 		double[] row = new double[AttitudeUnknowns];
 		for (int i = 0; i < attitudeFixes.Count; i++)
 		{
