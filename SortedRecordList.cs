@@ -16,21 +16,21 @@ public class SortedRecordList : ArrayList, IDisposable
 	/// </summary>
 	public void InsertSorted(IComparable record)
 	{
-		int index = Count;
-		if (index == 0) {
+		int num = Count;
+		if (num == 0) {
 			Insert(0, record);
 		} else {
 			IComparable current; 
 			do {
-				index--;
-				current = (IComparable) this[index];
-			} while (current.CompareTo(record) > 0 && index > 0);
+				num--;
+				current = (IComparable) this[num];
+			} while (current.CompareTo(record) > 0 && num > 0);
 			// All elements were greater, so record goes first; with equal keys it goes after the
 			// existing ones.
 			if (current.CompareTo(record) > 0) {
 				Insert(0, record);
 			} else {
-				Insert(index + 1, record);
+				Insert(num + 1, record);
 			}
 		}
 	}
