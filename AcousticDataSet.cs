@@ -308,7 +308,7 @@ public class AcousticDataSet : GenericSeries
         segment.units = units;
         // The new segment's range runs from this set's old start to the last record before the
         // gap, and this set now starts at the first record after it. Both bounds have to be read
-        // before base.f is changed.
+        // before base.fileInfo is changed.
         segment.fileInfo.StartTime = base.fileInfo.StartTime;
         segment.fileInfo.EndTime = previous.Time;
         segment.fileInfo.FileName = base.fileInfo.FileName;
@@ -458,8 +458,7 @@ public class LogFileReader : DataSourceBase
                                 {
                                     dataSet.FileInfo.EndTime = time;
                                 }
-                                RecordFileInfo summary = dataSet.FileInfo;
-                                summary.AcousticCount = summary.AcousticCount + 1;
+                                dataSet.FileInfo.AcousticCount++;
                             }
                         }
                     }
@@ -478,8 +477,7 @@ public class LogFileReader : DataSourceBase
                         {
                             PositionRecord position = new PositionRecord(time, positionX, positionY);
                             dataSet.AddPositionRecord(position);
-                            RecordFileInfo summary = dataSet.FileInfo;
-                            summary.PositionCount = summary.PositionCount + 1;
+                            dataSet.FileInfo.PositionCount++;
                         }
                     }
                 }

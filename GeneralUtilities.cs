@@ -136,7 +136,7 @@ using CenterSpace.NMath.Core;
 
 			// Index is ic modulo 21 by truncation, so 21 wraps to the first colour; a negative ic
 			// gives a negative index and throws.
-			str = colors[ic - ((int) (ic / 21)) * 21];
+			str = colors[ic - (ic / 21) * 21];
 
 			clr = Color.FromArgb( Convert.ToInt32(str.Substring(1,2),16), 
 										Convert.ToInt32(str.Substring(3,2),16), 
@@ -176,7 +176,7 @@ using CenterSpace.NMath.Core;
 			if (Double.IsNaN(value)) {
 				return "";
 			} else {
-				return ((double)value).ToString(formatting);
+				return value.ToString(formatting);
 			} 
 		}
 		#endregion public static string FormatDouble(double value, string formatting) {
@@ -394,7 +394,7 @@ using CenterSpace.NMath.Core;
 					Inc = System.Math.Asin(Mat[2,1]) * -180/Math.PI;
 					// s is zero when both bottom-row entries are zero, that is with no tilt; ll and
 					// mm are then read from the declination turn in the top-left block.
-					s = Convert.ToDouble(System.Math.Pow(Mat[2,1],2) + System.Math.Pow(Mat[2,0],2));
+					s = System.Math.Pow(Mat[2,1],2) + System.Math.Pow(Mat[2,0],2);
 					if (Mat[2,2] >= 0)
 					{
 						c = -(Mat[0,2] * Mat[2,0]);
@@ -428,7 +428,7 @@ using CenterSpace.NMath.Core;
 				{
 					Azi = System.Math.Asin(Mat[0,2]) * -180/Math.PI;
 					Inc = System.Math.Asin(Mat[1,2]) * 180/Math.PI;
-					l = Convert.ToDouble(System.Math.Pow(Mat[1,2],2) + System.Math.Pow(Mat[0,2],2));
+					l = System.Math.Pow(Mat[1,2],2) + System.Math.Pow(Mat[0,2],2);
 					if (Mat[2,2] >= 0)
 					{
 						n = -(Mat[0,2] * Mat[2,0]);

@@ -162,7 +162,7 @@ public partial class MainForm : Form
                 // runs solely on the exception path.
                 if (!initialized)
                 {
-                    NativeMemory.Release((void*)allocation);
+                    NativeMemory.Release(allocation);
                 }
             }
 
@@ -1197,9 +1197,8 @@ public partial class MainForm : Form
         // the folder is processed straight away.
         if (dataPath == null)
         {
-            AboutForm splash = new AboutForm();
-            aboutForm = splash;
-            splash.Visible = true;
+            aboutForm = new AboutForm();
+            aboutForm.Visible = true;
             aboutForm.Activate();
             splashTimer.Enabled = true;
             // The interval is set after Enabled, so the first tick uses 5000 ms rather than the
@@ -1380,12 +1379,10 @@ public partial class MainForm : Form
                     {
                         item = (GenericSeries)result.GetEntry(index);
                         info = item.FileInfo;
-                        int itemCount = fileList.Items.Count;
                         item.SeriesName = seriesName;
                         // The colour is chosen from the list count before this item is added, so
                         // each new series gets the next colour in sequence.
-                        Color colour = GeneralUtilities.PaletteColor(itemCount);
-                        item.SeriesColor = colour;
+                        item.SeriesColor = GeneralUtilities.PaletteColor(fileList.Items.Count);
                         listItem = new ListViewItem(item.SeriesName);
                         listItem.Checked = true;
 
@@ -1407,10 +1404,8 @@ public partial class MainForm : Form
                             listItem.SubItems.Add(info.EndTime.ToString("G"));
                         }
 
-                        int acousticCount = info.AcousticCount;
-                        listItem.SubItems.Add(acousticCount.ToString());
-                        int positionCount = info.PositionCount;
-                        listItem.SubItems.Add(positionCount.ToString());
+                        listItem.SubItems.Add(info.AcousticCount.ToString());
+                        listItem.SubItems.Add(info.PositionCount.ToString());
                         listItem.Tag = item;
                         fileList.Items.Add(listItem);
                         dataMenu.Enabled = true;
@@ -1422,10 +1417,9 @@ public partial class MainForm : Form
                         item.Render(settings);
                         // The first data set ever added creates the results window and enables the
                         // view and PDF menus. Later ones are added to the existing window.
-                        ResultsForm results = resultsForm;
-                        if (results != null)
+                        if (resultsForm != null)
                         {
-                            results.AddDataSet(item);
+                            resultsForm.AddDataSet(item);
                             resultsForm.BringToFront();
                         }
                         else
@@ -2160,15 +2154,13 @@ public partial class MainForm : Form
             }
             else if (listItem.Tag != null)
             {
-                ResultsForm results;
                 GenericSeries item = (GenericSeries)listItem.Tag;
                 // The new name is stored on the data set and passed to the results window so chart
                 // legends match the list.
                 item.SeriesName = label;
-                results = resultsForm;
-                if (results != null)
+                if (resultsForm != null)
                 {
-                    results.RenameSeries(item, label);
+                    resultsForm.RenameSeries(item, label);
                 }
             }
         }
@@ -2236,31 +2228,20 @@ public partial class MainForm : Form
             pitchCorrection = document.CreateElement("PitchCorrection");
             rollCorrection = document.CreateElement("RollCorrection");
             headingCorrection = document.CreateElement("HeadingCorrection");
-            int beaconIndexValue = solver.Settings.BeaconIndex;
-            XmlText beaconIndexText = document.CreateTextNode(beaconIndexValue.ToString("D"));
+            XmlText beaconIndexText = document.CreateTextNode(solver.Settings.BeaconIndex.ToString("D"));
             // The beacon name comes from the current beacon collection. Clearing or reloading data
             // before export changes the name that is looked up.
             XmlText beaconNameText = document.CreateTextNode(beacons.GetName(solver.Settings.BeaconIndex));
-            double eastingValue = solver.BoxIn.BeaconEasting;
-            XmlText eastingText = document.CreateTextNode(eastingValue.ToString("F2", CultureInfo.InvariantCulture));
-            double northingValue = solver.BoxIn.BeaconNorthing;
-            XmlText northingText = document.CreateTextNode(northingValue.ToString("F2", CultureInfo.InvariantCulture));
-            double depthValue = solver.BoxIn.BeaconDepth;
-            XmlText depthText = document.CreateTextNode(depthValue.ToString("F2", CultureInfo.InvariantCulture));
-            double soundVelocityValue = solver.BoxIn.SoundVelocity;
-            XmlText soundVelocityText = document.CreateTextNode(soundVelocityValue.ToString("F2", CultureInfo.InvariantCulture));
-            int transceiverIndexValue = solver.Settings.TransceiverIndex;
-            XmlText transceiverIndexText = document.CreateTextNode(transceiverIndexValue.ToString("D"));
-            double starboardOffsetValue = solver.TransceiverStarboardOffset;
-            XmlText starboardOffsetText = document.CreateTextNode(starboardOffsetValue.ToString("F3", CultureInfo.InvariantCulture));
-            double forwardOffsetValue = solver.TransceiverForwardOffset;
-            XmlText forwardOffsetText = document.CreateTextNode(forwardOffsetValue.ToString("F3", CultureInfo.InvariantCulture));
-            double pitchValue = solver.Attitude.Pitch;
-            XmlText pitchText = document.CreateTextNode(pitchValue.ToString("F3", CultureInfo.InvariantCulture));
-            double rollValue = solver.Attitude.Roll;
-            XmlText rollText = document.CreateTextNode(rollValue.ToString("F3", CultureInfo.InvariantCulture));
-            double headingValue = solver.Attitude.Heading;
-            XmlText headingText = document.CreateTextNode(headingValue.ToString("F3", CultureInfo.InvariantCulture));
+            XmlText eastingText = document.CreateTextNode(solver.BoxIn.BeaconEasting.ToString("F2", CultureInfo.InvariantCulture));
+            XmlText northingText = document.CreateTextNode(solver.BoxIn.BeaconNorthing.ToString("F2", CultureInfo.InvariantCulture));
+            XmlText depthText = document.CreateTextNode(solver.BoxIn.BeaconDepth.ToString("F2", CultureInfo.InvariantCulture));
+            XmlText soundVelocityText = document.CreateTextNode(solver.BoxIn.SoundVelocity.ToString("F2", CultureInfo.InvariantCulture));
+            XmlText transceiverIndexText = document.CreateTextNode(solver.Settings.TransceiverIndex.ToString("D"));
+            XmlText starboardOffsetText = document.CreateTextNode(solver.TransceiverStarboardOffset.ToString("F3", CultureInfo.InvariantCulture));
+            XmlText forwardOffsetText = document.CreateTextNode(solver.TransceiverForwardOffset.ToString("F3", CultureInfo.InvariantCulture));
+            XmlText pitchText = document.CreateTextNode(solver.Attitude.Pitch.ToString("F3", CultureInfo.InvariantCulture));
+            XmlText rollText = document.CreateTextNode(solver.Attitude.Roll.ToString("F3", CultureInfo.InvariantCulture));
+            XmlText headingText = document.CreateTextNode(solver.Attitude.Heading.ToString("F3", CultureInfo.InvariantCulture));
             calibration.AppendChild(beaconElement);
             beaconElement.AppendChild(beaconIndex);
             beaconElement.AppendChild(beaconName);
@@ -2334,7 +2315,7 @@ public partial class MainForm : Form
             // given in millimetres, and positions read back from the library are divided by this
             // factor to return to millimetres.
             double scaleFactor = 2.834645669291339;
-            document.SetScaleFactor(2.834645669291339);
+            document.SetScaleFactor(scaleFactor);
             Font normalFont = new Font("Arial", 9f, FontStyle.Regular);
             Font boldFont = new Font("Arial", 9f, FontStyle.Bold);
             Font headingFont = new Font("Arial", 11f, FontStyle.Bold);
@@ -2844,8 +2825,7 @@ public partial class MainForm : Form
                 if (item.IsVisible)
                 {
                     table.Cell(row, 0).SetContent(item.SeriesName);
-                    string fileName = item.FileInfo.FileName;
-                    table.Cell(row, 1).SetContent(fileName);
+                    table.Cell(row, 1).SetContent(item.FileInfo.FileName);
                     if (item.FileInfo.StartTime < cutoff)
                     {
                         table.Cell(row, 2).SetContent(item.FileInfo.StartTime.ToString("T"));
@@ -2941,9 +2921,8 @@ public partial class MainForm : Form
                 footerPage.Add(new PdfTextArea(normalFont, Color.Black, area, System.Drawing.ContentAlignment.MiddleLeft,
                     printTime.ToLongDateString() + " " + printTime.ToLongTimeString()));
                 area = new PdfArea(document, 90d, 280d, 30d, 10d, true);
-                int pageCount = pages.Count;
                 footerPage.Add(new PdfTextArea(normalFont, Color.Black, area, System.Drawing.ContentAlignment.MiddleCenter,
-                    pageNumber.ToString() + " of " + pageCount.ToString()));
+                    pageNumber.ToString() + " of " + pages.Count.ToString()));
                 area = new PdfArea(document, 120d, 280d, 70d, 10d, true);
                 string version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 footerPage.Add(new PdfTextArea(normalFont, Color.Black, area, System.Drawing.ContentAlignment.MiddleRight,
@@ -2973,12 +2952,11 @@ public partial class MainForm : Form
         SaveFileDialog dialog;
         int index;
         string[] fileNames;
-        CalibrationSolver currentSolver = solver;
-        if (currentSolver == null)
+        if (solver == null)
         {
             MessageBox.Show("No Results available to PDF");
         }
-        else if (!currentSolver.HasResults)
+        else if (!solver.HasResults)
         {
             MessageBox.Show("No Results available to PDF");
         }
@@ -3177,10 +3155,8 @@ public partial class MainForm : Form
             }
             else if (section.Name.Equals("DataSets"))
             {
-                ResultsForm results;
                 string type;
                 DateTime cutoff;
-                Color colour;
                 foreach (System.Xml.XmlElement dataSetElement in section.ChildNodes)
                 {
                     if (dataSetElement.Name.Equals("DataSet"))
@@ -3201,45 +3177,34 @@ public partial class MainForm : Form
                         if (item != null)
                         {
                             info = item.FileInfo;
-                            colour = GeneralUtilities.PaletteColor(fileList.Items.Count);
-                            item.SeriesColor = colour;
+                            item.SeriesColor = GeneralUtilities.PaletteColor(fileList.Items.Count);
                             listItem = new ListViewItem(item.SeriesName);
                             // Loaded data sets always start ticked, whatever state they had when
                             // saved.
                             listItem.Checked = true;
                             listItem.SubItems.Add(info.FileName);
                             cutoff = new DateTime(1000, 1, 1, 0, 0, 0);
-                            int positionCount, acousticCount;
-                            DateTime endTime, startTime;
                             if (info.StartTime < cutoff)
                             {
-                                DateTime end;
-                                DateTime start = info.StartTime;
-                                listItem.SubItems.Add(start.ToString("T"));
-                                end = info.EndTime;
-                                listItem.SubItems.Add(end.ToString("T"));
+                                listItem.SubItems.Add(info.StartTime.ToString("T"));
+                                listItem.SubItems.Add(info.EndTime.ToString("T"));
                             }
                             else
                             {
-                                startTime = info.StartTime;
-                                listItem.SubItems.Add(startTime.ToString("G"));
-                                endTime = info.EndTime;
-                                listItem.SubItems.Add(endTime.ToString("G"));
+                                listItem.SubItems.Add(info.StartTime.ToString("G"));
+                                listItem.SubItems.Add(info.EndTime.ToString("G"));
                             }
 
-                            acousticCount = info.AcousticCount;
-                            listItem.SubItems.Add(acousticCount.ToString());
-                            positionCount = info.PositionCount;
-                            listItem.SubItems.Add(positionCount.ToString());
+                            listItem.SubItems.Add(info.AcousticCount.ToString());
+                            listItem.SubItems.Add(info.PositionCount.ToString());
                             listItem.Tag = item;
                             fileList.Items.Add(listItem);
                             dataMenu.Enabled = true;
                             clearAllDataMenu.Enabled = true;
                             item.Render(settings);
-                            results = resultsForm;
-                            if (results != null)
+                            if (resultsForm != null)
                             {
-                                results.AddDataSet(item);
+                                resultsForm.AddDataSet(item);
                                 resultsForm.BringToFront();
                             }
                             else
@@ -3264,10 +3229,9 @@ public partial class MainForm : Form
 
     private void viewResultsMenu_Click(object sender, System.EventArgs e)
     {
-        ResultsForm results = resultsForm;
-        if (results != null)
+        if (resultsForm != null)
         {
-            results.Show();
+            resultsForm.Show();
             resultsForm.BringToFront();
         }
     }
@@ -3289,11 +3253,9 @@ public partial class MainForm : Form
         Cursor.Current = Cursors.WaitCursor;
         fileList.Items.Clear();
 
-        IDisposable disposable;
-        ResultsForm results = resultsForm;
-        if (results != null)
+        if (resultsForm != null)
         {
-            if (results.Visible)
+            if (resultsForm.Visible)
             {
                 // The results window is closed first if it is visible and then disposed below
                 // whether or not it was open.
@@ -3306,10 +3268,9 @@ public partial class MainForm : Form
         beacons = new BeaconList();
         transceivers = new TransceiverList();
         RefreshComboBoxes();
-        disposable = resultsForm;
-        if (disposable != null)
+        if (resultsForm != null)
         {
-            disposable.Dispose();
+            resultsForm.Dispose();
         }
 
         resultsForm = null;

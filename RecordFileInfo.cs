@@ -61,10 +61,8 @@ public class RecordFileInfo : IDisposable
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "StartTime", startTime.ToString("o"));
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "EndTime", endTime.ToString("o"));
 		// Written in the same element names and order that the XML constructor reads.
-		int seriesCount = acousticCount;
-		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoAcoustic", seriesCount.ToString());
-		seriesCount = positionCount;
-		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoPosition", seriesCount.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoAcoustic", acousticCount.ToString());
+		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "NoPosition", positionCount.ToString());
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElem, "FileName", fileName);
 	}
 
