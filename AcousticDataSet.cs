@@ -244,8 +244,8 @@ public class AcousticDataSet : GenericSeries
                         double interpolatedY = previous.Northing + (next.Northing - previous.Northing) * fraction;
                         base.AddPosition(new PositionRecord(time, interpolatedX, interpolatedY));
                         fixRecords.Add(record);
-                        base.primaryCollection.Add(interpolatedX);
-                        base.secondaryCollection.Add(interpolatedY);
+                        base.eastings.Add(interpolatedX);
+                        base.northings.Add(interpolatedY);
                     }
                     acousticIndex = acousticIndex + 1;
                 }
@@ -506,7 +506,7 @@ public class LogFileReader : DataSourceBase
         {
             StringBuilder message = new StringBuilder();
             message.AppendFormat("Failed to read a line from '{0}' - IO Error", fileName);
-            base.Label = message.ToString();
+            base.ErrorMessage = message.ToString();
         }
         finally
         {

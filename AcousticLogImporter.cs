@@ -206,7 +206,7 @@ public class AcousticLogImporter : DataSourceBase {
 		{
 			StringBuilder errorMessage = new StringBuilder();
 			errorMessage.AppendFormat("Failed to read a line from '{0}' - IO Error", fileName);
-			Label = errorMessage.ToString();
+			ErrorMessage = errorMessage.ToString();
 		}
 		finally
 		{

@@ -16,10 +16,10 @@ public class BeaconList : IDisposable
         for (int i = 0; i < beacons.Count; i++)
         {
             XmlElement xmlElement = document.CreateElement("Beacon");
-            string value = (string)beacons.GetByIndex(i);
-            int value2 = (int)beacons.GetKey(i);
-            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", value2.ToString());
-            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", value);
+            string name = (string)beacons.GetByIndex(i);
+            int index = (int)beacons.GetKey(i);
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", index.ToString());
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", name);
             parent.AppendChild(xmlElement);
         }
     }
@@ -89,8 +89,7 @@ public class BeaconList : IDisposable
         bool result = false;
         for (int i = 0; i < beacons.Count; i++)
         {
-            string b = (string)beacons.GetByIndex(i);
-            if (string.Compare(name, b) == 0)
+            if (string.Compare(name, (string)beacons.GetByIndex(i)) == 0)
             {
                 index = (int)beacons.GetKey(i);
                 result = true;
@@ -128,8 +127,7 @@ public class BeaconList : IDisposable
         }
         if (name == null)
         {
-            int num = index;
-            beacons.Add(index, num.ToString());
+            beacons.Add(index, index.ToString());
         }
         else
         {

@@ -39,11 +39,11 @@ public class Vector3 : DoubleVector
 	/// <summary>
 	/// Copies only the first three elements, so the source needs at least three.
 	/// </summary>
-	public Vector3( DoubleVector DNMvector ) : base(3)
+	public Vector3( DoubleVector vector ) : base(3)
 	{
-		this[0] = DNMvector[0];
-		this[1] = DNMvector[1];
-		this[2] = DNMvector[2];
+		this[0] = vector[0];
+		this[1] = vector[1];
+		this[2] = vector[2];
 	}
 	public Vector3( double x, double y, double z ) : base(3)
 	{

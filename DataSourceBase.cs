@@ -1,26 +1,26 @@
 using System.Collections;
 
 /// <summary>
-/// Holds imported entries as untyped objects along with a display label.
+/// Holds imported entries as untyped objects along with the message of a failed import.
 /// </summary>
 public abstract class DataSourceBase
 {
 	protected ArrayList entries;
-	protected string label;
+	protected string errorMessage;
 	public abstract bool CanImport(string line);
 	public abstract bool ImportFile(string fileName, TransceiverList transceivers, BeaconList beacons);
-	public string Label
+	public string ErrorMessage
 	{
 		get {
-			return label;
+			return errorMessage;
 		}
 	set {
-			label = value;
+			errorMessage = value;
 		}
 	}
 	public DataSourceBase()
 	{
-		label = "";
+		errorMessage = "";
 		entries = new ArrayList();
 	}
 	/// <summary>

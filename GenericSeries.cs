@@ -12,8 +12,8 @@ public abstract class GenericSeries : IDisposable
 	protected object sourceTag;
 	protected object sourceValue;
 	protected object sourceLabel;
-	protected ArrayList primaryCollection;
-	protected ArrayList secondaryCollection;
+	protected ArrayList eastings;
+	protected ArrayList northings;
 	protected RecordFileInfo fileInfo;
 	protected string seriesName;
 	protected Color seriesColor;
@@ -35,8 +35,8 @@ public abstract class GenericSeries : IDisposable
 	{
 		positions = new SortedRecordList();
 		sensors = new SortedRecordList();
-		this.primaryCollection = new ArrayList();
-		this.secondaryCollection = new ArrayList();
+		this.eastings = new ArrayList();
+		this.northings = new ArrayList();
 		sourceTag = null;
 		sourceValue = null;
 		sourceLabel = null;
@@ -86,8 +86,8 @@ public abstract class GenericSeries : IDisposable
 	{
 		positions = new SortedRecordList();
 		sensors = new SortedRecordList();
-		this.primaryCollection = new ArrayList();
-		this.secondaryCollection = new ArrayList();
+		this.eastings = new ArrayList();
+		this.northings = new ArrayList();
 		sourceTag = null;
 		sourceValue = null;
 		sourceLabel = null;
@@ -123,10 +123,10 @@ public abstract class GenericSeries : IDisposable
 		set => sourceTag = value;
 	}
 
-	public ArrayList PrimaryCollection
+	public ArrayList Eastings
 	{
-		get => primaryCollection;
-		set => primaryCollection = value;
+		get => eastings;
+		set => eastings = value;
 	}
 
 	public RecordFileInfo FileInfo
@@ -184,9 +184,9 @@ public abstract class GenericSeries : IDisposable
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "SeriesName", seriesName);
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "VesselName", vesselName);
 		GeneralUtilities.AppendTextElement(xmldoc, xmlElement, "Units", units);
-		XmlElement xmlElement2 = xmldoc.CreateElement("FileInfo");
-		fileInfo.WriteXml(xmlElement2, xmldoc);
-		xmlElement.AppendChild(xmlElement2);
+		XmlElement fileInfoElement = xmldoc.CreateElement("FileInfo");
+		fileInfo.WriteXml(fileInfoElement, xmldoc);
+		xmlElement.AppendChild(fileInfoElement);
 		root.AppendChild(xmlElement);
 	}
 

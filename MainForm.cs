@@ -1555,7 +1555,7 @@ public partial class MainForm : Form
             }
             else
             {
-                error = logFileReader.Label;
+                error = logFileReader.ErrorMessage;
             }
         }
         else if (format == Priority.High)
@@ -1567,7 +1567,7 @@ public partial class MainForm : Form
             }
             else
             {
-                error = logImporter.Label;
+                error = logImporter.ErrorMessage;
             }
         }
 

@@ -16,10 +16,10 @@ public class TransceiverList : IDisposable
         for (int i = 0; i < transceivers.Count; i++)
         {
             XmlElement xmlElement = document.CreateElement("Transceiver");
-            string value = (string)transceivers.GetByIndex(i);
-            int value2 = (int)transceivers.GetKey(i);
-            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", value2.ToString());
-            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", value);
+            string name = (string)transceivers.GetByIndex(i);
+            int index = (int)transceivers.GetKey(i);
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Index", index.ToString());
+            GeneralUtilities.AppendTextElement(document, xmlElement, "Name", name);
             parent.AppendChild(xmlElement);
         }
     }
@@ -82,8 +82,7 @@ public class TransceiverList : IDisposable
         bool result = false;
         for (int i = 0; i < transceivers.Count; i++)
         {
-            string b = (string)transceivers.GetByIndex(i);
-            if (string.Compare(name, b) == 0)
+            if (string.Compare(name, (string)transceivers.GetByIndex(i)) == 0)
             {
                 index = (int)transceivers.GetKey(i);
                 result = true;
@@ -120,8 +119,7 @@ public class TransceiverList : IDisposable
         }
         if (name == null)
         {
-            int num = index;
-            transceivers.Add(index, num.ToString());
+            transceivers.Add(index, index.ToString());
         }
         else
         {
